@@ -260,6 +260,7 @@ public class ChallengeLeaderboard : MonoBehaviour
     public void Destroy()
     {
         Debug.Log("Destroy() - OK");
+        Destroy(gameObject);
     }
 
     public void DisplayScreen(bool display)

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using Club = Assets.Scripts.DalviRelGolf.Core.Models.Club;
+// using Club = Assets.Scripts.DalviRelGolf.Core.Models.Club; (Club is the global catalogue, Club.cs)
 
 /// <summary>
 /// Shows the most recent shot from CFlightDataStorage, animating club figures in the top area and

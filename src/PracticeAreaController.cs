@@ -161,8 +161,10 @@ public class PracticeAreaController : IPracticeAreaController
 
         _hudView.UpdateTargetStatistics(GetFieldName(settings.FieldType), settings.Distance);
 
-        // Handlers are added on every apply and removed only once in ShutDown, so applying
-        // settings twice subscribes them twice.
+        // Handlers are removed before they are added, so applying settings again keeps one
+        // subscription, which ShutDown removes.
+        SessionAndActivityManager.Instance.OnShotWasDeleted -= UpdateGeneralPerfomance;
+        _clubPopUpManager.OnClubWasChanged -= OnSettingsWasChanged;
         SessionAndActivityManager.Instance.OnShotWasDeleted += UpdateGeneralPerfomance;
         _clubPopUpManager.OnClubWasChanged += OnSettingsWasChanged;
         // Closes any open sub-activity and starts a new one for the new field and distance.
@@ -182,6 +184,8 @@ public class PracticeAreaController : IPracticeAreaController
 
         _hudView.UpdateTargetStatistics(GetFieldName(settings.FieldType), settings.Distance);
 
+        SessionAndActivityManager.Instance.OnShotWasDeleted -= UpdateGeneralPerfomance;
+        _clubPopUpManager.OnClubWasChanged -= OnSettingsWasChanged;
         SessionAndActivityManager.Instance.OnShotWasDeleted += UpdateGeneralPerfomance;
         _clubPopUpManager.OnClubWasChanged += OnSettingsWasChanged;
         OnSettingsWasChanged();

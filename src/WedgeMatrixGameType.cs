@@ -252,6 +252,7 @@ public class WedgeMatrixGameType : GameImprovementBehaviour, IWedgeMatrixGameTyp
 
     public void SetupUpdated(List<WedgeMatrixPointSetup> pointSetups, bool isLefty, bool isTotal) {
 	    GameData.UpdateSetup(pointSetups);
+	    _isTotal = isTotal;
 	    if (MembershipManager.GetAccess(STSWMMSFeatureFlagType.Settings_GolferOrientation))
 	    {
 		    gameSettings.UpdateHandnessValue(isLefty);

@@ -62,7 +62,7 @@ public class WmPdfExportController : ExportController
                                                                username, string.Empty, sortedData);
         Service.AddPdfToList(shotsHistoryPath);
 
-        Destroy(data.gameObject, 1);
+        UnityEngine.Object.Destroy(data.gameObject, 1);
     }
 
     private List<SessionDataSort> GetShotsHistoryData(WedgeMatrixGameData gameData)
@@ -159,7 +159,7 @@ public class WmPdfExportController : ExportController
                 // type rising from y 92. A distance of 65 on a 130 graph gives 65 / 130 * 356 =
                 // 178.
                 var barStart = 513 + 60 * i + j * 7f;
-                var barHeight = distance / graphMax * 356f;
+                var barHeight = (float)distance / graphMax * 356f;
                 var bar = new GraphBarInfo(barStart, 92, barStart + 7f, 92 + barHeight, colors[(SwingTypes)j]);
                 _graphBars.Add(bar);
             }

@@ -60,7 +60,7 @@ public class iTextSharpPdfService: IGameExport, IShotHistoryExport
                 foreach (string file in fileNames)
                 {
                     reader = new PdfReader(file);
-                    pdf.AddDocument(reader);
+                    for (var page = 1; page <= reader.NumberOfPages; page++) pdf.AddPage(pdf.GetImportedPage(reader, page));
                     reader.Close();
                 }
             }
@@ -129,7 +129,7 @@ public class iTextSharpPdfService: IGameExport, IShotHistoryExport
                     img.SetAbsolutePosition(doc.PageSize.Width * xInPercent, doc.PageSize.Height * yInPercent);
 
                     img.Border = iTextSharp.text.Rectangle.BOX;
-                    img.BorderColor = iTextSharp.text.BaseColor.WHITE;
+                    img.BorderColor = iTextSharp.text.BaseColor.White;
                     img.BorderWidth = borderWidth;
 
                     PdfContentByte cb = writer.DirectContent;
@@ -176,11 +176,11 @@ public class iTextSharpPdfService: IGameExport, IShotHistoryExport
                         var fldPositions = stamper.AcroFields.GetFieldPositions(txtFieldNames[i]);
                         // Only the first widget of a field is used; a name that does not exist
                         // throws and is logged, and the page is left unchanged.
-                        var position = fldPositions[0];
+                        var position = new Rectangle(fldPositions[1], fldPositions[2], fldPositions[3], fldPositions[4]);
 
                         // Each text field is swapped for a read-only icon-only button so the
                         // texture fills the field's rectangle.
-                        var pb = new PushbuttonField(stamper.Writer, position.position, txtFieldNames[i])
+                        var pb = new PushbuttonField(stamper.Writer, position, txtFieldNames[i])
                         {
                             Layout = PushbuttonField.LAYOUT_ICON_ONLY
                         };
@@ -289,9 +289,10 @@ public class iTextSharpPdfService: IGameExport, IShotHistoryExport
         yield return behaviour.StartCoroutine(ReadPdfFromResources(templateName, pathToTemplate =>
         {
             PdfReader reader = new PdfReader(pathToTemplate);
-            // The file stream is closed when the stamper closes; if SetField or an earlier step
-            // throws, the reader and stream stay open.
-            PdfStamper stamper = new PdfStamper(reader, new FileStream(destinationPath, FileMode.Create));
+            // The file stream is closed after the stamper (the served port's stamper leaves it
+            // open); if SetField or an earlier step throws, the reader and stream stay open.
+            var output = new FileStream(destinationPath, FileMode.Create);
+            PdfStamper stamper = new PdfStamper(reader, output);
             AcroFields fields = stamper.AcroFields;
             foreach (var entry in values)
             {
@@ -300,6 +301,7 @@ public class iTextSharpPdfService: IGameExport, IShotHistoryExport
 
             stamper.FormFlattening = flattering;
             stamper.Close();
+            output.Close();
             reader.Close();
         }));
 
@@ -393,8 +395,8 @@ public class iTextSharpPdfService: IGameExport, IShotHistoryExport
             
             cb.AddImage(img);
             
-            Font fontNormal = new Font(Font.FontFamily.HELVETICA, 8, Font.NORMAL, BaseColor.BLACK);
-            Font fontBold = new Font(Font.FontFamily.HELVETICA, 8, Font.BOLD, BaseColor.BLACK);
+            Font fontNormal = new Font(Font.HELVETICA, 8, Font.NORMAL, BaseColor.Black);
+            Font fontBold = new Font(Font.HELVETICA, 8, Font.BOLD, BaseColor.Black);
             
             Phrase phrase = new Phrase("ACTIVITY:", fontBold);
             ColumnText.ShowTextAligned(cb, Element.ALIGN_LEFT, phrase, 15, document.PageSize.Height - 10, 0);
@@ -435,8 +437,8 @@ public class iTextSharpPdfService: IGameExport, IShotHistoryExport
 
         public override void OnCloseDocument(PdfWriter writer, Document document)
         {
-            Font fontNormal = new Font(Font.FontFamily.HELVETICA, 8, Font.NORMAL, BaseColor.DARK_GRAY);
-            Font fontBold = new Font(Font.FontFamily.HELVETICA, 8, Font.BOLD, BaseColor.DARK_GRAY);
+            Font fontNormal = new Font(Font.HELVETICA, 8, Font.NORMAL, BaseColor.DarkGray);
+            Font fontBold = new Font(Font.HELVETICA, 8, Font.BOLD, BaseColor.DarkGray);
 
             // The list index gives the page number, so this relies on OnEndPage running exactly
             // once per page in order.
@@ -445,12 +447,12 @@ public class iTextSharpPdfService: IGameExport, IShotHistoryExport
                 PdfTemplate tpl = _pageNumsList[i];
                 ColumnText ct = new ColumnText(tpl);
 
-                ct.SetSimpleColumn(new Rectangle(15, 0, 15 + 28, 30));
+                ct.SetSimpleColumn(15, 0, 15 + 28, 30);
                 Phrase phrase = new Phrase("PAGE:", fontBold);
                 ct.AddElement(phrase);
                 ct.Go();
 
-                ct.SetSimpleColumn(new Rectangle(43, 0, 15 + 85, 30));
+                ct.SetSimpleColumn(43, 0, 15 + 85, 30);
                 phrase = new Phrase($"{i + 1} OF {_pageNumsList.Count}", fontNormal);
                 ct.AddElement(phrase);
                 ct.Go();
@@ -521,7 +523,7 @@ public class iTextSharpPdfService: IGameExport, IShotHistoryExport
         // Club header
         var cell = new PdfPCell
         {
-            BackgroundColor = iTextSharp.text.BaseColor.DARK_GRAY,
+            BackgroundColor = iTextSharp.text.BaseColor.DarkGray,
             HorizontalAlignment = Element.ALIGN_JUSTIFIED,
             VerticalAlignment = Element.ALIGN_CENTER,
             MinimumHeight = 15f,
@@ -532,10 +534,10 @@ public class iTextSharpPdfService: IGameExport, IShotHistoryExport
         };
         _currentTable.AddCell(cell);
         
-        Font headerFont = new Font(Font.FontFamily.HELVETICA, 7, Font.BOLD, iTextSharp.text.BaseColor.WHITE);
+        Font headerFont = new Font(Font.HELVETICA, 7, Font.BOLD, iTextSharp.text.BaseColor.White);
         cell = new PdfPCell
         {
-            BackgroundColor = iTextSharp.text.BaseColor.DARK_GRAY,
+            BackgroundColor = iTextSharp.text.BaseColor.DarkGray,
             HorizontalAlignment = Element.ALIGN_JUSTIFIED,
             VerticalAlignment = Element.ALIGN_CENTER,
             MinimumHeight = 15f,
@@ -549,7 +551,7 @@ public class iTextSharpPdfService: IGameExport, IShotHistoryExport
         _currentTable.AddCell(cell);
 
         // Dispersion header
-        headerFont = new Font(Font.FontFamily.HELVETICA, 8, Font.NORMAL, iTextSharp.text.BaseColor.WHITE);
+        headerFont = new Font(Font.HELVETICA, 8, Font.NORMAL, iTextSharp.text.BaseColor.White);
         cell = new PdfPCell();
         phraseNotes = new Paragraph(dispersionString, headerFont) {Alignment = Element.ALIGN_CENTER};
         cell.AddElement(phraseNotes);
@@ -557,7 +559,7 @@ public class iTextSharpPdfService: IGameExport, IShotHistoryExport
         cell.VerticalAlignment = Element.ALIGN_CENTER;
         cell.MinimumHeight = 15f;
         cell.Colspan = 4;
-        cell.BackgroundColor = iTextSharp.text.BaseColor.DARK_GRAY;
+        cell.BackgroundColor = iTextSharp.text.BaseColor.DarkGray;
         cell.Border = PdfPCell.NO_BORDER;
         cell.PaddingBottom = 5f;
         cell.PaddingTop = -1f;
@@ -571,7 +573,7 @@ public class iTextSharpPdfService: IGameExport, IShotHistoryExport
         var headerItem = sectionHeaderValues[0];
         var cell = new PdfPCell()
         {
-            BackgroundColor = iTextSharp.text.BaseColor.WHITE,
+            BackgroundColor = iTextSharp.text.BaseColor.White,
             HorizontalAlignment = Element.ALIGN_JUSTIFIED,
             VerticalAlignment = Element.ALIGN_CENTER,
             MinimumHeight = 15f,
@@ -584,7 +586,7 @@ public class iTextSharpPdfService: IGameExport, IShotHistoryExport
         
         headerItem = sectionHeaderValues[1];
         
-        Font headerFont = new Font(Font.FontFamily.HELVETICA, 8, Font.BOLD, iTextSharp.text.BaseColor.WHITE);
+        Font headerFont = new Font(Font.HELVETICA, 8, Font.BOLD, iTextSharp.text.BaseColor.White);
         cell = new PdfPCell();
         var paragphMainTitle = new Paragraph(headerItem.Key, headerFont) {Alignment = Element.ALIGN_CENTER};
         cell.AddElement(paragphMainTitle);
@@ -593,7 +595,7 @@ public class iTextSharpPdfService: IGameExport, IShotHistoryExport
         cell.MinimumHeight = 15f;
         cell.Colspan = headerItem.Value;
         cell.BackgroundColor = headerBackgroundColor;
-        cell.BorderColor = iTextSharp.text.BaseColor.GRAY;
+        cell.BorderColor = iTextSharp.text.BaseColor.Gray;
         cell.Border = iTextSharp.text.Rectangle.TOP_BORDER | iTextSharp.text.Rectangle.LEFT_BORDER;
         cell.BorderWidthLeft = 1.3f;
         cell.PaddingBottom = 5f;
@@ -609,7 +611,7 @@ public class iTextSharpPdfService: IGameExport, IShotHistoryExport
         cell.MinimumHeight = 15f;
         cell.Colspan = headerItem.Value;
         cell.BackgroundColor = headerBackgroundColor;
-        cell.BorderColor = iTextSharp.text.BaseColor.GRAY;
+        cell.BorderColor = iTextSharp.text.BaseColor.Gray;
         cell.Border = iTextSharp.text.Rectangle.TOP_BORDER | iTextSharp.text.Rectangle.LEFT_BORDER;
         cell.BorderWidthLeft = 1.3f;
         cell.PaddingBottom = 5f;
@@ -625,7 +627,7 @@ public class iTextSharpPdfService: IGameExport, IShotHistoryExport
         cell.MinimumHeight = 15f;
         cell.Colspan = headerItem.Value;
         cell.BackgroundColor = headerBackgroundColor;
-        cell.BorderColor = iTextSharp.text.BaseColor.GRAY;
+        cell.BorderColor = iTextSharp.text.BaseColor.Gray;
         cell.Border = iTextSharp.text.Rectangle.TOP_BORDER | iTextSharp.text.Rectangle.LEFT_BORDER | iTextSharp.text.Rectangle.RIGHT_BORDER;
         cell.BorderWidthLeft = 1.3f;
         cell.BorderWidthTop = 0.3f;
@@ -637,8 +639,8 @@ public class iTextSharpPdfService: IGameExport, IShotHistoryExport
         headerBackgroundColor = new BaseColor(0.867f, 0.867f, 0.867f);
         foreach (KeyValuePair<string, string> headerItem1 in headerValues)
         {
-            Font mainTitleFont = new Font(Font.FontFamily.HELVETICA, 7, Font.BOLD, iTextSharp.text.BaseColor.BLACK);
-            Font subTitleFont = new Font(Font.FontFamily.HELVETICA, 6, Font.NORMAL, iTextSharp.text.BaseColor.BLACK);
+            Font mainTitleFont = new Font(Font.HELVETICA, 7, Font.BOLD, iTextSharp.text.BaseColor.Black);
+            Font subTitleFont = new Font(Font.HELVETICA, 6, Font.NORMAL, iTextSharp.text.BaseColor.Black);
             cell = new PdfPCell();
 
             cell.BackgroundColor = headerBackgroundColor;
@@ -650,7 +652,7 @@ public class iTextSharpPdfService: IGameExport, IShotHistoryExport
             cell.AddElement(paragphifiedTitle);
             cell.AddElement(paragphifiedSubTitle);
             cell.MinimumHeight = 30f;
-            cell.BorderColor = iTextSharp.text.BaseColor.GRAY;
+            cell.BorderColor = iTextSharp.text.BaseColor.Gray;
             cell.BorderWidthBottom = cell.BorderWidthTop = cell.BorderWidthRight = cell.BorderWidthLeft = 0.3f;
             
             // Listed column indexes get a thicker left border, which sets off column groups;
@@ -675,13 +677,13 @@ public class iTextSharpPdfService: IGameExport, IShotHistoryExport
         var idx = 0;
         foreach (var e in elements)
         {
-            var font = new Font(Font.FontFamily.HELVETICA, 9, fontStyle, textColor);
+            var font = new Font(Font.HELVETICA, 9, fontStyle, textColor);
             var cell = new PdfPCell(new Phrase(e, font))
             {
                 BackgroundColor = bgColor,
                 HorizontalAlignment = Element.ALIGN_CENTER,
                 VerticalAlignment = Element.ALIGN_MIDDLE,
-                BorderColor = iTextSharp.text.BaseColor.LIGHT_GRAY
+                BorderColor = iTextSharp.text.BaseColor.LightGray
             };
             cell.BorderWidthBottom = cell.BorderWidthTop = cell.BorderWidthRight = cell.BorderWidthLeft = 0.3f;
             
@@ -698,7 +700,7 @@ public class iTextSharpPdfService: IGameExport, IShotHistoryExport
         var tableNotes = new PdfPTable(1) {WidthPercentage = 40.0f, HorizontalAlignment = Element.ALIGN_LEFT, SpacingBefore = 50, SpacingAfter = 0 };
 
         var cell = new PdfPCell();
-        Font headerFont = new Font(Font.FontFamily.HELVETICA, 8, Font.BOLD, iTextSharp.text.BaseColor.WHITE);
+        Font headerFont = new Font(Font.HELVETICA, 8, Font.BOLD, iTextSharp.text.BaseColor.White);
         var phraseNotes = new Paragraph("NOTES", headerFont) { Alignment = Element.ALIGN_CENTER };
         cell.AddElement(phraseNotes);
         cell.HorizontalAlignment = Element.ALIGN_JUSTIFIED;
@@ -706,7 +708,7 @@ public class iTextSharpPdfService: IGameExport, IShotHistoryExport
         cell.MinimumHeight = 15f;
         cell.Colspan = 1;
         cell.BackgroundColor = new iTextSharp.text.BaseColor(0.651f, 0.91f, 0.08f);
-        cell.BorderColor = iTextSharp.text.BaseColor.GRAY;
+        cell.BorderColor = iTextSharp.text.BaseColor.Gray;
         cell.PaddingBottom = 5f;
         cell.PaddingTop = -1f;
         cell.PaddingLeft = 15f;
@@ -715,15 +717,15 @@ public class iTextSharpPdfService: IGameExport, IShotHistoryExport
         tableNotes.HeaderRows = tableNotes.Rows.Count;
 
         cell = new PdfPCell();
-        Font notesFont = new Font(Font.FontFamily.HELVETICA, 8, Font.NORMAL, iTextSharp.text.BaseColor.DARK_GRAY);
+        Font notesFont = new Font(Font.HELVETICA, 8, Font.NORMAL, iTextSharp.text.BaseColor.DarkGray);
         phraseNotes = new Paragraph(notes, notesFont) { Alignment = Element.ALIGN_LEFT };
         cell.AddElement(phraseNotes);
         cell.HorizontalAlignment = Element.ALIGN_LEFT;
         cell.VerticalAlignment = Element.ALIGN_TOP;
         cell.MinimumHeight = 70f;
         cell.Colspan = 1;
-        cell.BackgroundColor = iTextSharp.text.BaseColor.WHITE;
-        cell.BorderColor = iTextSharp.text.BaseColor.GRAY;
+        cell.BackgroundColor = iTextSharp.text.BaseColor.White;
+        cell.BorderColor = iTextSharp.text.BaseColor.Gray;
         cell.PaddingLeft = 15f;
 
         tableNotes.AddCell(cell);

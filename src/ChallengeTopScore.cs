@@ -1,0 +1,18 @@
+/// <summary>
+/// One stored challenge result of the top scores list; Date is a string that DateTime.Parse reads.
+/// </summary>
+public class ChallengeTopScore
+{
+    public string Date { get; set; }
+    public float Score { get; set; }
+
+    public ChallengeTopScore()
+    {
+    }
+
+    public ChallengeTopScore(string date, float score)
+    {
+        Date = date;
+        Score = score;
+    }
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// A panel that can be brought on screen and taken off it.
+/// </summary>
+public interface IShowable
+{
+    void Show();
+
+    void Hide();
+}

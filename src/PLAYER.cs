@@ -1,0 +1,20 @@
+/// <summary>
+/// One player of a challenge; the scorecard keys scores by playerName.
+/// </summary>
+public class PLAYER
+{
+    public string playerID;
+    public string playerName;
+    public bool isLHanded;
+
+    public PLAYER()
+    {
+    }
+
+    public PLAYER(string id, string name, bool isLeftHanded)
+    {
+        playerID = id;
+        playerName = name;
+        isLHanded = isLeftHanded;
+    }
+}

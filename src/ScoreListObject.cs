@@ -1,0 +1,23 @@
+using System;
+
+/// <summary>
+/// One stored challenge result: when it was played, the distance to the pin in yards (0 when the
+/// challenge has none) and its score.
+/// </summary>
+public class ScoreListObject
+{
+    public DateTime date;
+    public float distanceToPin;
+    public float highScore;
+
+    public ScoreListObject()
+    {
+    }
+
+    public ScoreListObject(DateTime date, float distanceToPin, float highScore)
+    {
+        this.date = date;
+        this.distanceToPin = distanceToPin;
+        this.highScore = highScore;
+    }
+}

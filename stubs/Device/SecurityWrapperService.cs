@@ -1,0 +1,90 @@
+// Stand-in for the launch monitor's service (the device link, its licence check, battery, levelling and shots):
+// no hardware; the start or a test sets its values, and a shot it is handed reaches the game as the device's would.
+using System;
+using UnityEngine;
+
+namespace DalviRelWrapper
+{
+    public enum RIPEBoxConnectionType
+    {
+        RIPE_BOX_CONNECTION_NONE,
+        RIPE_BOX_CONNECTION_DIRECT_MODE,
+        RIPE_BOX_CONNECTION_NETWORK_MODE,
+        RIPE_BOX_CONNECTION_USB_MODE
+    }
+}
+
+namespace Security
+{
+    using DalviRelWrapper;
+
+    public enum ConnectionState { NotConnected, Discovering, LicenseChecking, Connected }
+
+    public class SecurityWrapperService
+    {
+        public static SecurityWrapperService Instance { get; private set; }
+
+        static SecurityWrapperService() { Host.OnReset += () => Instance = null; }
+
+        /// <summary>Starts the service; the link comes up at once (no hardware to discover).</summary>
+        public static SecurityWrapperService Start()
+        {
+            if (Instance == null)
+            {
+                Instance = new SecurityWrapperService();
+                Instance.Connect();
+            }
+            return Instance;
+        }
+
+        public ConnectionState ConnectionState { get; private set; }
+        public RIPEBoxConnectionType ConnectionType { get; set; } = RIPEBoxConnectionType.RIPE_BOX_CONNECTION_USB_MODE;
+        public bool IsConnected { get { return ConnectionState == ConnectionState.LicenseChecking || ConnectionState == ConnectionState.Connected; } }
+
+        /// <summary>The licence server's answer: this stand-in never confirms a licence.</summary>
+        public bool IsLicenseChecked { get { return false; } }
+
+        public float BoxBatteryPercent { get; set; } = 100f;
+        public bool BatteryIsCharging { get; set; }
+        public float BoxRoll { get; set; }
+        public float BoxTilt { get; set; }
+        public bool IsAlignmentMode { get; private set; }
+        public bool IsLefty { get; private set; }
+
+        public event Action OnConnected;
+        public event Action OnDisconnected;
+        public event Action OnStateChanged;
+        /// <summary>A shot the device has measured.</summary>
+        public event Action<TFlightData> OnShot;
+
+        /// <summary>The link comes up; the licence check that follows is never confirmed.</summary>
+        public void Connect()
+        {
+            SetState(ConnectionState.Discovering);
+            SetState(ConnectionState.LicenseChecking);
+            OnConnected?.Invoke();
+        }
+
+        public void Disconnect()
+        {
+            SetState(ConnectionState.NotConnected);
+            IsAlignmentMode = false;
+            OnDisconnected?.Invoke();
+        }
+
+        void SetState(ConnectionState state)
+        {
+            ConnectionState = state;
+            OnStateChanged?.Invoke();
+        }
+
+        public void SetAlignmentMode(bool on) { IsAlignmentMode = on; }
+        public void SetHandedness(bool isLefty) { IsLefty = isLefty; }
+
+        /// <summary>The device reports a shot (only while the link is up).</summary>
+        public void ReportShot(TFlightData flight)
+        {
+            if (IsConnected) OnShot?.Invoke(flight);
+        }
+    }
+}
