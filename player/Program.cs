@@ -77,11 +77,14 @@ public static class Program
 
     static void Set(GameObject go, string value)
     {
-        if (go.TryGetComponent(out InputField input)) input.Type(value);
-        else if (go.TryGetComponent(out Dropdown dropdown))
-            dropdown.value = int.TryParse(value, out var i) ? i : dropdown.options.FindIndex(o => o.text == value);
-        else if (go.TryGetComponent(out Slider slider)) slider.value = float.Parse(value, CultureInfo.InvariantCulture);
-        else if (go.TryGetComponent(out Toggle toggle)) toggle.isOn = bool.Parse(value);
+        var input = go.GetComponents<InputField>().FirstOrDefault();
+        var dropdown = go.GetComponents<Dropdown>().FirstOrDefault();
+        var slider = go.GetComponents<Slider>().FirstOrDefault();
+        var toggle = go.GetComponents<Toggle>().FirstOrDefault();
+        if (input != null) input.Type(value);
+        else if (dropdown != null) dropdown.value = int.TryParse(value, out var i) ? i : dropdown.options.FindIndex(o => o.text == value);
+        else if (slider != null) slider.value = float.Parse(value, CultureInfo.InvariantCulture);
+        else if (toggle != null) toggle.isOn = bool.Parse(value);
         else throw new ArgumentException(go.name + " has nothing to set");
     }
 
@@ -102,6 +105,7 @@ public static class Program
     static object Convert(string value, Type type)
     {
         if (type == typeof(GameObject)) return Object(value);
+        if (typeof(Component).IsAssignableFrom(type)) return Object(value).GetComponents<Component>().FirstOrDefault(type.IsInstanceOfType);
         if (type.IsEnum) return Enum.Parse(type, value);
         return System.Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
     }

@@ -336,6 +336,12 @@ public abstract class ChallengeGameBehaviour : BaseGameBehaviour
         ResetGameRound();
         ResetPlayerTurns();
         bestShotsScore.Clear();
+        // The repeated run is stored as an activity of its own.
+        if (activity != null)
+        {
+            FinishActivity();
+            StartActivity();
+        }
 
         // base.ResetGame changes the club, so the current club is saved and put back afterwards.
         string currentClubName = CurrentClubName;

@@ -33,7 +33,12 @@ public abstract class TestHost : IDisposable
 
     protected void Run(params string[] commands)
     {
-        foreach (var c in commands) Assert.True(Program.Execute(c, Output));
+        foreach (var c in commands)
+        {
+            var before = Output.ToString().Length;
+            Assert.True(Program.Execute(c, Output));
+            Assert.Equal("", Output.ToString().Substring(before));
+        }
     }
 
     protected string[] Screen() { return Host.ScreenText().ToArray(); }

@@ -81,10 +81,17 @@ namespace Security
         public void SetAlignmentMode(bool on) { IsAlignmentMode = on; }
         public void SetHandedness(bool isLefty) { IsLefty = isLefty; }
 
-        /// <summary>The device reports a shot (only while the link is up).</summary>
+        long shotCount;
+
+        /// <summary>The device reports a shot (only while the link is up), stamped with its time and number.</summary>
         public void ReportShot(TFlightData flight)
         {
-            if (IsConnected) OnShot?.Invoke(flight);
+            if (!IsConnected) return;
+            shotCount++;
+            if (flight.timeOfHit == 0) flight.timeOfHit = shotCount;
+            if (flight.esnShotId == 0) flight.esnShotId = (int)shotCount;
+            if (flight.dateOfHit == default(DateTime)) flight.dateOfHit = DateTime.Now;
+            OnShot?.Invoke(flight);
         }
     }
 }

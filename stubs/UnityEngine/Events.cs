@@ -142,9 +142,10 @@ namespace UnityEngine.EventSystems
 
     public static class ExecuteEvents
     {
-        /// <summary>Sends a pointer click to the handlers on go, as a user's click does.</summary>
+        /// <summary>Sends a pointer click to the first object from go up its parents that handles one, as a user's click does.</summary>
         public static bool Click(GameObject go)
         {
+            while (go.transform.parent != null && go.GetComponents<IPointerClickHandler>().Length == 0) go = go.transform.parent.gameObject;
             var handlers = go.GetComponents<IPointerClickHandler>();
             var data = new PointerEventData(EventSystem.current) { pointerPress = go };
             foreach (var h in handlers) if (!(h is Behaviour b) || b.isActiveAndEnabled) h.OnPointerClick(data);
