@@ -19,8 +19,50 @@ public abstract class TestHost : IDisposable
     {
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", DataPath);
         Environment.SetEnvironmentVariable("PATH", Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../stubs")) + ":" + Environment.GetEnvironmentVariable("PATH"));
-        MonoSingletonUtility.ClearSingletons();
         Host.Reset();
+        MonoSingletonUtility.ClearSingletons();
+        LoginManager.LogOut();
+    }
+
+    /// <summary>Loads the game scene for a game mode, the way LoadLvls does once its device check passes.</summary>
+    protected void StartGame(CGameManager.GAME_RULES_TYPE game)
+    {
+        StartToMainMenu();
+        CGameSelectManager.GameSelected = game;
+        UnityEngine.SceneManagement.SceneManager.LoadScene(LoadLvls.GameLevelName);
+        Run("wait 1");
+    }
+
+    /// <summary>Creates an account with the web service and logs in with it, as the login screen does.</summary>
+    protected void LogIn(string email = "golfer@example.com", string password = "secret1")
+    {
+        var args = new System.Collections.Generic.Dictionary<string, string>
+        {
+            { "email", email }, { "password", password }, { "firstname", "Pat" }, { "lastname", "Golfer" }
+        };
+        WebService.CallWebService(ServerRequest.RegisterUser, args, null);
+        LoginManager.AuthenticateUser(email, password, false, null, null);
+        Run("wait 0.1");
+        Assert.True(LoginManager.IsUserLoggedIn);
+    }
+
+    /// <summary>Runs the program as its own process (a fresh start) with these commands on its input; gives what it printed.</summary>
+    protected string RunProgram(params string[] commands)
+    {
+        var start = new System.Diagnostics.ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Player.dll"))
+        {
+            RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true
+        };
+        start.Environment["PERSISTENT_DATA_PATH"] = DataPath;
+        using (var process = System.Diagnostics.Process.Start(start))
+        {
+            process.StandardInput.Write(string.Join("\n", commands) + "\nquit\n");
+            process.StandardInput.Close();
+            process.StandardError.ReadToEndAsync();
+            var output = process.StandardOutput.ReadToEnd();
+            process.WaitForExit();
+            return output;
+        }
     }
 
     /// <summary>Starts the program and runs until the main menu is up.</summary>
