@@ -223,6 +223,10 @@ namespace UnityEngine.UI
             set { m_Group?.UnregisterToggle(this); m_Group = value; m_Group?.RegisterToggle(this); if (m_IsOn) m_Group?.NotifyToggleOn(this); }
         }
 
+        // As in Unity, an enabled toggle belongs to its group (a copied prefab's toggles join the copied group).
+        protected override void OnEnable() { base.OnEnable(); m_Group?.RegisterToggle(this); }
+        protected override void OnDisable() { m_Group?.UnregisterToggle(this); base.OnDisable(); }
+
         public bool isOn { get { return m_IsOn; } set { Set(value, true); } }
         public void SetIsOnWithoutNotify(bool value) { Set(value, false); }
 
