@@ -127,7 +127,8 @@ public class BagMappingGameType : GameImprovementBehaviour, IBagMappingGameType
     /// </summary>
     public override bool WatchShot()
     {
-        if (CSimulationManager.instance.ballHasLanded && !_carryPosWasSaved)
+        // A replayed ball is skipped: only a counted shot clears the flag again.
+        if (CSimulationManager.instance.ballHasLanded && !_carryPosWasSaved && !isReplay)
         {
             _carryBallPos = GetRelativeBallPos(currentBall.transform.position, tee.transform.position);
             // Cleared again in AddShotDataToShotList, so every shot captures its own carry

@@ -202,10 +202,10 @@ public class BagMappingSetupView : MonoBehaviour
             var bestShotsSelected = luckyIntField.IsNumber ? (int)luckyIntField.n : luckyIntField.intgr;
 
             luckyIntField = savedSetup.GetField("BMIntendedGap");
-            var intendedGap = luckyIntField.IsNumber ? (int)luckyIntField.n : luckyIntField.intgr;
+            var intendedGap = Mathf.RoundToInt(UnitsConverter.Instance.GetDistance(luckyIntField.IsNumber ? luckyIntField.n : luckyIntField.intgr));
 
             luckyIntField = savedSetup.GetField("BMGapTolerance");
-            var gapTolerance = luckyIntField.IsNumber ? (int)luckyIntField.n : luckyIntField.intgr;
+            var gapTolerance = Mathf.RoundToInt(UnitsConverter.Instance.GetDistance(luckyIntField.IsNumber ? luckyIntField.n : luckyIntField.intgr));
 
             var isLefty = savedSetup.GetField("BMIsLefty").b;
 

@@ -270,7 +270,7 @@ public class BagMappingSideFinalResultsView : MonoBehaviour
     {
         for (int i = 0; i < _gameData.SortedPoints.Count - 1; i++)
         {
-            var carry = _gameData.IsTotalSelected ? _gameData.SortedPoints[i].GAPTotalNextPoint : _gameData.SortedPoints[i].GAPCarryNextPoint;
+            var carry = UnitsConverter.Instance.ConvertToYards(_gameData.IsTotalSelected ? _gameData.SortedPoints[i].GAPTotalNextPoint : _gameData.SortedPoints[i].GAPCarryNextPoint);
             if (carry <= _gameData.IntendedGap + _gameData.GapTolerance && carry >= _gameData.IntendedGap - _gameData.GapTolerance)
             {
                 continue;
