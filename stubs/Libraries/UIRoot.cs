@@ -2,18 +2,8 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>NGUI's root component: every enabled root is listed in <see cref="list"/>.</summary>
+/// <summary>NGUI's root component: <see cref="list"/> holds the live roots; this program has none.</summary>
 public class UIRoot : MonoBehaviour
 {
     public static List<UIRoot> list = new List<UIRoot>();
-
-    void OnEnable()
-    {
-        list.Add(this);
-    }
-
-    void OnDisable()
-    {
-        list.Remove(this);
-    }
 }
