@@ -15,6 +15,9 @@ public class SkillAssessmentTargetSetup
     /// handicap. For example 8 yards from the pin at a 100-yard target rates 3.
     /// </summary>
     private const float ScratchDistancePercent = 5f;
+    /// <summary>
+    /// The highest handicap index.
+    /// </summary>
     private const float MaxHandicap = 54f;
 
     private readonly List<SkillAssessmentShotData> _shots = new List<SkillAssessmentShotData>();
