@@ -18,24 +18,16 @@ public class CBall : MonoBehaviour
     private Trajectory _trajectory;
 
     /// <summary>
-    /// The path the ball flies, in world positions, and the point where it first comes down.
+    /// The path the ball flies, in world positions.
     /// </summary>
     public class Trajectory
     {
-        public Trajectory(List<Vector3> points, int landingIndex)
+        public Trajectory(List<Vector3> points)
         {
             Points = points;
-            LandingIndex = landingIndex;
         }
 
         public List<Vector3> Points { get; private set; }
-
-        public int LandingIndex { get; private set; }
-
-        public Vector3 GetLandingPosition()
-        {
-            return Points[LandingIndex];
-        }
 
         public Vector3 GetRestingPosition()
         {

@@ -140,7 +140,10 @@ public class CSimulationManager : MonoBehaviour
             ? Club.GetClubColorByIndex(CGameManager.instance.CurrentGame.GetClubColorIndex(clubName))
             : Color.white;
 
-        // Stored before the game reads it: the stored shot gives the flight its id.
+        Launch(flightData);
+
+        // Stored with its landing and resting points, before the game reads it: the stored shot
+        // gives the flight its id.
         if (LoginManager.IsUserLoggedIn)
         {
             SessionAndActivityManager.Instance.AddShot(flightData);
@@ -149,7 +152,6 @@ public class CSimulationManager : MonoBehaviour
         CFlightDataStorage.instance.AddFlight(flightData);
 
         _tracer = CGameManager.instance.UiHolder.TracerManager.CreateTracer(flightData.flightColor);
-        Launch(flightData);
     }
 
     private void Launch(TFlightData flightData)
@@ -169,7 +171,8 @@ public class CSimulationManager : MonoBehaviour
         _landingIndex = GetLandingIndex(_path);
         _flightTime = flightData.travelTime > 0f ? flightData.travelTime : DefaultFlightTime;
         _elapsedTime = 0f;
-        _ball.SetTrajectory(new CBall.Trajectory(_path, _landingIndex));
+        _ball.SetTrajectory(new CBall.Trajectory(_path));
+        SetLandingPositions();
 
         ballLaunched = true;
         ballHasLanded = false;
@@ -195,7 +198,6 @@ public class CSimulationManager : MonoBehaviour
             // The frame of the touchdown puts the ball exactly on the landing point.
             ballHasLanded = true;
             pathPosition = _landingIndex;
-            SetLandingPositions(_path[_landingIndex], true);
         }
         else
         {
@@ -208,33 +210,27 @@ public class CSimulationManager : MonoBehaviour
 
         if (ballHasLanded && pathPosition >= _path.Count - 1)
         {
-            SetLandingPositions(_path[_path.Count - 1], false);
             isSimulationComplete = true;
         }
     }
 
     /// <summary>
-    /// The landing (carry) or resting (total) point in yards from the tee, x lateral and y
-    /// downrange.
+    /// The landing (carry) and resting (total) points of a new shot in yards from the tee, x
+    /// lateral and y downrange.
     /// </summary>
-    private void SetLandingPositions(Vector3 position, bool isCarry)
+    private void SetLandingPositions()
     {
         if (IsReplay)
         {
             return;
         }
 
-        Vector3 offset = (position - _path[0]) * MetersToYards;
-        if (isCarry)
-        {
-            _flightData.carryPosX = offset.x;
-            _flightData.carryPosY = offset.z;
-        }
-        else
-        {
-            _flightData.totalPosX = offset.x;
-            _flightData.totalPosY = offset.z;
-        }
+        Vector3 carry = (_path[_landingIndex] - _path[0]) * MetersToYards;
+        Vector3 total = (_path[_path.Count - 1] - _path[0]) * MetersToYards;
+        _flightData.carryPosX = carry.x;
+        _flightData.carryPosY = carry.z;
+        _flightData.totalPosX = total.x;
+        _flightData.totalPosY = total.z;
     }
 
     private Vector3 GetPathPoint(float pathPosition)
