@@ -8,6 +8,12 @@ public static class SoftwareVersion
     private const string LastVersionKey = "LastSoftwareVersion";
     private static bool? _isVersionChanged;
 
+    static SoftwareVersion()
+    {
+        // The host's reset stands for the program ending; the next run asks again.
+        Host.OnReset += () => _isVersionChanged = null;
+    }
+
     public static string ShortVersion { get { return Application.version; } }
 
     /// <summary>
