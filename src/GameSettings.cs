@@ -16,16 +16,11 @@ public class GameSettings : MonoBehaviour
     public bool DispersionCirclesEnabled { get; private set; }
     public bool IsDispersionDistanceTotal { get; private set; }
     public bool IsSpinAxisActive { get; private set; }
-    public bool IsCenterlineEnabled { get; private set; }
-    public bool IsCenterlineInteractable { get; private set; }
-    public bool IsGroundConditionSuperSoft { get; private set; }
 
     private void Awake()
     {
         IsHandnessLefty = ApplicationDataManager.instance.GetPlayerHandednessIsLefty();
         DispersionCirclesEnabled = true;
-        IsCenterlineEnabled = true;
-        IsCenterlineInteractable = true;
     }
 
     public void UpdateHandnessValue(bool isLefty)
@@ -54,7 +49,6 @@ public class GameSettings : MonoBehaviour
     /// </summary>
     public void SetGroundConditionSuperSoft(bool status, GrassManager.GrassType grassType)
     {
-        IsGroundConditionSuperSoft = status;
         GrassManager.instance.SetGrassType(grassType);
     }
 
@@ -68,8 +62,6 @@ public class GameSettings : MonoBehaviour
     /// </summary>
     public void EnableCenterline(bool isEnabled, bool isInteractable)
     {
-        IsCenterlineEnabled = isEnabled;
-        IsCenterlineInteractable = isInteractable;
         _centerLine.SetActive(isEnabled);
     }
 }
