@@ -16,6 +16,7 @@ public static partial class Scenes
     static partial void ChallengesInGame(GameObject canvas);
     static partial void SkillsAssessmentInGame(GameObject canvas);
     static partial void PracticeAreaInGame(GameObject canvas);
+    static partial void PracticeInGame(GameObject canvas);
     static partial void DevicePanelsInGame(GameObject canvas);
 
     public static void Register()
@@ -69,6 +70,7 @@ public static partial class Scenes
         var rangeMarkers = Host.Add<RangeMarkers>(Host.Root("RangeMarkers"));
         rangeMarkers.drivingPin.transform.position = new Vector3(TFlightData.CenterLineX, 0f, 0f);
         Host.SetField(Resources.Load<GameObject>("Prefabs/BallMarker").GetComponent<BallMarkerUGUI>(), "_colors", new Color[2]);
+        PracticeInGame(canvas);
         DisplaysInGame(canvas);
         GameImprovementInGame(canvas);
         ChallengesInGame(canvas);
