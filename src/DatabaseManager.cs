@@ -48,9 +48,8 @@ public static partial class DatabaseManager
 
     static DatabaseManager()
     {
-        // The host's reset stands for the program ending: the file is closed and the rows
-        // handed out are forgotten.
-        Host.OnReset += Close;
+        // When the program ends the file is closed and the rows handed out are forgotten.
+        Application.quitting += Close;
     }
 
     /// <summary>

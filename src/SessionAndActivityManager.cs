@@ -17,8 +17,8 @@ public class SessionAndActivityManager
 
     static SessionAndActivityManager()
     {
-        // The host's reset stands for the program ending, and the open activities go with it.
-        Host.OnReset += () => _instance = null;
+        // The open activities end with the program.
+        Application.quitting += () => _instance = null;
     }
 
     public static SessionAndActivityManager Instance

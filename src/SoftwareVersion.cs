@@ -6,30 +6,20 @@ using UnityEngine;
 public static class SoftwareVersion
 {
     private const string LastVersionKey = "LastSoftwareVersion";
-    private static bool? _isVersionChanged;
-
-    static SoftwareVersion()
-    {
-        // The host's reset stands for the program ending; the next run asks again.
-        Host.OnReset += () => _isVersionChanged = null;
-    }
 
     public static string ShortVersion { get { return Application.version; } }
 
     /// <summary>
-    /// True on the first launch after an update (or the very first launch); the answer holds for
-    /// the whole run.
+    /// True on the first launch after an update (or the very first launch). Reading it records the
+    /// running version, so it is read once a run, by the splash.
     /// </summary>
     public static bool IsVersionChanged
     {
         get
         {
-            if (_isVersionChanged == null)
-            {
-                _isVersionChanged = PlayerPrefs.GetString(LastVersionKey, string.Empty) != ShortVersion;
-                PlayerPrefs.SetString(LastVersionKey, ShortVersion);
-            }
-            return _isVersionChanged.Value;
+            var changed = PlayerPrefs.GetString(LastVersionKey, string.Empty) != ShortVersion;
+            PlayerPrefs.SetString(LastVersionKey, ShortVersion);
+            return changed;
         }
     }
 }

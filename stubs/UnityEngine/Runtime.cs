@@ -71,6 +71,10 @@ namespace UnityEngine
 
         internal static void ResetPaths() { dataPath_ = null; }
 
+        /// <summary>Raised as the program ends (the host's reset).</summary>
+        public static event Action quitting;
+        internal static void Quit_() { quitting?.Invoke(); }
+
         public static string dataPath { get { return AppContext.BaseDirectory; } }
         public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
         public static bool isEditor { get { return false; } }
