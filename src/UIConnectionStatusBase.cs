@@ -5,8 +5,8 @@ using UnityEngine;
 /// Base of the connection status views. It follows the launch monitor's link state and shows it
 /// through the matching Update*State hook: on the first frame it is active, on every change of
 /// state, and again whenever it is re-enabled. Changes are shown in Update, after the views' own
-/// Start has set their defaults. It uses Awake, OnEnable, Update and OnDestroy only, because the
-/// views declare their own Start and OnDisable.
+/// Start has set their defaults. It uses OnEnable and Update only, because the views declare
+/// their own Start and OnDisable.
 /// </summary>
 public abstract class UIConnectionStatusBase : MonoBehaviour
 {
@@ -14,36 +14,22 @@ public abstract class UIConnectionStatusBase : MonoBehaviour
     [SerializeField] protected Color notConnectedColor = new Color(218 / 255f, 54 / 255f, 39 / 255f);
     [SerializeField] protected Color licenseCheckingColor = Color.yellow;
 
-    private bool _stateChanged;
-
-    private void Awake()
-    {
-        SecurityWrapperService.Instance.OnStateChanged += OnStateChanged;
-    }
+    private ConnectionState? _shownState;
 
     private void OnEnable()
     {
-        _stateChanged = true;
-    }
-
-    private void OnDestroy()
-    {
-        SecurityWrapperService.Instance.OnStateChanged -= OnStateChanged;
-    }
-
-    private void OnStateChanged()
-    {
-        _stateChanged = true;
+        _shownState = null;
     }
 
     private void Update()
     {
-        if (!_stateChanged)
+        var state = SecurityWrapperService.Instance.ConnectionState;
+        if (state == _shownState)
             return;
 
-        _stateChanged = false;
+        _shownState = state;
 
-        switch (SecurityWrapperService.Instance.ConnectionState)
+        switch (state)
         {
             case ConnectionState.Discovering:
                 UpdateDiscoveringState();

@@ -37,9 +37,20 @@ namespace Security
             return Instance;
         }
 
-        public ConnectionState ConnectionState { get; private set; }
+        /// <summary>Seconds from the link coming up to the start of the licence check.</summary>
+        public const float LicenceCheckDelay = 1f;
+
+        bool linkUp;
+        float linkUpTime;
+
+        /// <summary>Connected when the link comes up; the licence check begins LicenceCheckDelay later and is never answered.</summary>
+        public ConnectionState ConnectionState
+        {
+            get { return !linkUp ? ConnectionState.NotConnected : Time.time < linkUpTime + LicenceCheckDelay ? ConnectionState.Connected : ConnectionState.LicenseChecking; }
+        }
+
         public RIPEBoxConnectionType ConnectionType { get; set; } = RIPEBoxConnectionType.RIPE_BOX_CONNECTION_USB_MODE;
-        public bool IsConnected { get { return ConnectionState == ConnectionState.LicenseChecking || ConnectionState == ConnectionState.Connected; } }
+        public bool IsConnected { get { return linkUp; } }
 
         /// <summary>The licence server's answer: this stand-in never confirms a licence.</summary>
         public bool IsLicenseChecked { get { return false; } }
@@ -53,29 +64,22 @@ namespace Security
 
         public event Action OnConnected;
         public event Action OnDisconnected;
-        public event Action OnStateChanged;
         /// <summary>A shot the device has measured.</summary>
         public event Action<TFlightData> OnShot;
 
         /// <summary>The link comes up; the licence check that follows is never confirmed.</summary>
         public void Connect()
         {
-            SetState(ConnectionState.Discovering);
-            SetState(ConnectionState.LicenseChecking);
+            linkUp = true;
+            linkUpTime = Time.time;
             OnConnected?.Invoke();
         }
 
         public void Disconnect()
         {
-            SetState(ConnectionState.NotConnected);
+            linkUp = false;
             IsAlignmentMode = false;
             OnDisconnected?.Invoke();
-        }
-
-        void SetState(ConnectionState state)
-        {
-            ConnectionState = state;
-            OnStateChanged?.Invoke();
         }
 
         public void SetAlignmentMode(bool on) { IsAlignmentMode = on; }
