@@ -23,9 +23,9 @@ public static partial class Scenes
     }
 
     /// <summary>A serialized reference of a scene component (a GameObject's is given as its Transform).</summary>
-    static T Part<T>(Component owner, string field) where T : Object
+    static T Part<T>(Component owner, string field) where T : class
     {
         var value = owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
-        return value as T ?? (T)(Object)((GameObject)value).transform;
+        return value as T ?? (T)(object)((GameObject)value).transform;
     }
 }

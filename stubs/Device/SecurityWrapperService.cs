@@ -38,7 +38,7 @@ namespace Security
         }
 
         /// <summary>Seconds from the link coming up to the start of the licence check.</summary>
-        public const float LicenceCheckDelay = 1f;
+        const float LicenceCheckDelay = 1f;
 
         bool linkUp;
         float linkUpTime;
