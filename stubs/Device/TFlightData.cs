@@ -115,8 +115,14 @@ public class TFlightData
     {
     }
 
-    /// <summary>Set once the club data (the device's or a paired sensor's) is in.</summary>
-    public bool IsClubDataComplete { get; set; }
+    private bool _isClubDataComplete;
+
+    /// <summary>The club data is in: the device measured the club speed, or a paired sensor's reading was set.</summary>
+    public bool IsClubDataComplete
+    {
+        get { return _isClubDataComplete || clubSpeed > 0f; }
+        set { _isClubDataComplete = value; }
+    }
 
     /// <summary>The ball data is in: ball speed and carry were measured.</summary>
     public bool IsFlightDataComplete
