@@ -49,8 +49,6 @@ public class JSONObject
 
     /// <summary>
     /// Parses JSON text. Empty or unreadable text gives a null value (GetField then finds nothing).
-    /// Text stored with its quotes escaped as \" (as the game stores additional data) is read
-    /// after turning them back into quotes.
     /// </summary>
     public JSONObject(string json)
     {
@@ -61,11 +59,6 @@ public class JSONObject
         }
 
         JToken token = TryParse(json);
-        if (token == null && json.Contains("\\\""))
-        {
-            token = TryParse(json.Replace("\\\"", "\""));
-        }
-
         if (token != null)
         {
             CopyFrom(FromToken(token));
