@@ -6,8 +6,6 @@ using UnityEngine;
 /// </summary>
 public class FairwaysController : ITargetHitResultReceiver
 {
-	public const string GameModeName = "FAIRWAYS";
-
 	private FairwaysSettingsView _fairwaysSettingsView;
 
 	private HitMissView _hitMissView;

@@ -19,15 +19,14 @@ public class GolfFieldFairwaysView : MonoBehaviour
     [SerializeField]
     private GameObject _wedgeMatrixField;
 
-    [Header("Fairway Target")]
-    [SerializeField]
-    private float _fairwayStartYards = 100f;
-    [SerializeField]
-    private float _borderTextureWidth = 0.005f;
-    [SerializeField]
-    private float _horizontalLimit = 0.05f;
-    [SerializeField]
-    private float _verticalLimit = 0.05f;
+    /// <summary>
+    /// The fairway target's shape: its start from the tee, and the border and margins of the grid
+    /// (fractions of it) that DogTargetHelper keeps the fairway within.
+    /// </summary>
+    private const float FairwayStartYards = 100f;
+    private const float BorderTextureWidth = 0.005f;
+    private const float HorizontalLimit = 0.05f;
+    private const float VerticalLimit = 0.05f;
 
     private DogTargetHelper _fairwayTarget;
     private GreensDetectService _detectService;
@@ -66,7 +65,7 @@ public class GolfFieldFairwaysView : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows the fairway: widthYards wide, starting _fairwayStartYards from the tee. A straight
+    /// Shows the fairway: widthYards wide, starting FairwayStartYards from the tee. A straight
     /// fairway (angle 0) runs to the far end of the grid; a bent one turns by angle degrees at
     /// cornerYards from the tee.
     /// </summary>
@@ -76,20 +75,20 @@ public class GolfFieldFairwaysView : MonoBehaviour
         var material = fairwayRenderer.material;
 
         float width = widthYards / TargetGridYards;
-        float distance = _fairwayStartYards / TargetGridYards;
+        float distance = FairwayStartYards / TargetGridYards;
         // DogTargetHelper measures the first leg from the centre of the start circle.
-        float startCircleCentre = distance + width / 2f + _borderTextureWidth;
+        float startCircleCentre = distance + width / 2f + BorderTextureWidth;
         float firstBoneLength = angle == 0f
-            ? 1f - startCircleCentre - width / 2f - _borderTextureWidth - _verticalLimit
+            ? 1f - startCircleCentre - width / 2f - BorderTextureWidth - VerticalLimit
             : cornerYards / TargetGridYards - startCircleCentre;
 
         material.SetFloat("_Distance", distance);
         material.SetFloat("_Width", width);
-        material.SetFloat("_BorderTextureWidth", _borderTextureWidth);
+        material.SetFloat("_BorderTextureWidth", BorderTextureWidth);
         material.SetFloat("_FirsBoneLength", firstBoneLength);
         material.SetFloat("_Angle", angle);
-        material.SetFloat("_TargetHorizontalLimit", _horizontalLimit);
-        material.SetFloat("_TargetVerticalLimit", _verticalLimit);
+        material.SetFloat("_TargetHorizontalLimit", HorizontalLimit);
+        material.SetFloat("_TargetVerticalLimit", VerticalLimit);
 
         fairwayRenderer.enabled = true;
     }
