@@ -35,6 +35,14 @@ public class PracticeAreaTests : TestHost
 
     string[] Hud() { return new[] { ScreenLine("AccuracyLabel"), ScreenLine("HitsLabel"), ScreenLine("MissesLabel") }; }
 
+    /// <summary>The scene's judge of a ball at rest at this point: metres across and down the range from a point.</summary>
+    bool Judge(Vector3 from, float across, float down)
+    {
+        return Object.FindObjectOfType<GreensDetectService>().CheckIsHit(from + new Vector3(across, 0f, down));
+    }
+
+    static readonly Vector3 Tee = new Vector3(TFlightData.CenterLineX, 0f, 0f);
+
     string HitMiss()
     {
         var view = Host.Find("HitMissView");
@@ -80,9 +88,9 @@ public class PracticeAreaTests : TestHost
         Assert.Equal("PRACTICE GREENS", ScreenLine("HeaderLabel"));
         Assert.Equal("5 MEDIUM", ScreenLine("FieldNameLabel"));
         Assert.Equal("120 YD", ScreenLine("DistanceLabel"));
-        var target = Object.FindObjectOfType<PracticeGreensTargetView>();
-        Assert.Equal("TargetMed5(Clone)", target.name);
-        Assert.Equal(120f * 0.9144f, target.transform.position.z, 3);
+        var green = Object.FindObjectOfType<PracticeGreensTargetView>();
+        Assert.Equal("TargetMed5(Clone)", green.name);
+        Assert.Equal(120f * 0.9144f, green.transform.position.z, 3);
         Assert.Equal(GrassManager.GrassType.GRASS_TYPE_GREEN, GrassManager.instance.CurrentGrassType);
 
         Shot(120);
@@ -94,7 +102,8 @@ public class PracticeAreaTests : TestHost
         Run("wait 5");
         Assert.Equal("hidden", HitMiss());
 
-        Assert.Equal(new[] { "101 " + (int)PracticeAreaFieldType.Med2 + " 120 {\\\"GameType\\\":\\\"PracticeGreens\\\"} 1", "101 " + (int)PracticeAreaFieldType.Med2 + " 120 {\\\"GameType\\\":\\\"PracticeGreens\\\"} 0" },
+        var target = "101 5 120 {\\\"GameType\\\":\\\"PracticeGreens\\\"} ";
+        Assert.Equal(new[] { target + "1", target + "0" },
             Stored("SELECT a.typeId, a.subTypeId, a.distanceToTarget, a.additionalData, s.challengeScoreDetail FROM Shot s JOIN Activity a ON a.id = s.activityId ORDER BY s.id"));
     }
 
@@ -113,12 +122,12 @@ public class PracticeAreaTests : TestHost
         Assert.Equal("Miss", HitMiss());
         Shot(60);
         Assert.Equal(new[] { "33", "1", "2" }, Hud());
-        Assert.Equal(new[] { "1", "0", "0" }, Stored("SELECT challengeScoreDetail FROM Shot ORDER BY id"));
 
         Run("click PracticeAreaHudView/_closeButton");
         Assert.False(fairway.enabled);
         Shot(150);
-        Assert.Equal(new[] { "1", "0", "0", "0" }, Stored("SELECT challengeScoreDetail FROM Shot ORDER BY id"));
+        Assert.Equal(new[] { "101 1", "101 0", "101 0", "1 0" },
+            Stored("SELECT a.typeId, s.challengeScoreDetail FROM Shot s JOIN Activity a ON a.id = s.activityId ORDER BY s.id"));
     }
 
     [Fact]
@@ -132,7 +141,7 @@ public class PracticeAreaTests : TestHost
         Run("call ClubPopUpManager ClubPopUpManager.SetClub PW");
         Assert.Equal(new[] { "-", "-", "-" }, Hud());
         Shot(100);
-        Run("call PracticeAreaSettingsView PracticeAreaSettingsView.BackButtonClick");
+        Run("call _pgSettings PracticeGreensSettingsView.BackClicked");
         Apply(Fairways, "_hardWidthToggle", "_variant3Toggle", "_distanceDropdown/_distanceSlider 180");
         Shot(150);
         Run("click " + Fairways + "/_performanceToggle");
@@ -146,5 +155,103 @@ public class PracticeAreaTests : TestHost
             "TARGET: Easy1 | CLUB: PW | 100 YD | 1 | 1 | 0 | 100",
             "TARGET: Hard3 | CLUB: PW | 180 YD | 1 | 1 | 0 | 100",
         }, rows);
+    }
+
+    [Fact]
+    public void GreenHitIsTheOpaqueDiscOfTheTargetAtTheFieldsSize()
+    {
+        StartPractice();
+        Apply(Greens, "_easy1Toggle");
+        var centre = Object.FindObjectOfType<PracticeGreensTargetView>().transform.position;
+        Assert.Equal(new Vector3(TFlightData.CenterLineX, 0.01f, 155f * 0.9144f), centre);
+        Assert.True(Judge(centre, 0f, 0f));
+        Assert.True(Judge(centre, 24f, 0f));
+        Assert.False(Judge(centre, 20f, 20f));
+        Assert.False(Judge(centre, 0f, -26f));
+
+        Apply(Greens, "_hardTargetSizeToggle", "_hard3Toggle");
+        Run("wait 0.1");
+        Assert.True(Judge(centre, -7f, 0f));
+        Assert.False(Judge(centre, -10f, 0f));
+    }
+
+    [Fact]
+    public void FairwayHitFollowsItsWidthAndBendsAtTheCorner()
+    {
+        StartPractice();
+        const float Yard = 0.9144f;
+        Apply(Fairways, "_easyWidthToggle", "_variant2Toggle");
+        Assert.False(Judge(Tee, 0f, 98 * Yard));
+        Assert.True(Judge(Tee, 0f, 105 * Yard));
+        Assert.True(Judge(Tee, 30 * Yard, 150 * Yard));
+        Assert.False(Judge(Tee, 35 * Yard, 150 * Yard));
+        Assert.True(Judge(Tee, 0f, 370 * Yard));
+        Assert.False(Judge(Tee, 0f, 385 * Yard));
+
+        Apply(Fairways, "_hardWidthToggle");
+        Assert.False(Judge(Tee, 15 * Yard, 150 * Yard));
+
+        Apply(Fairways, "_easyWidthToggle", "_variant1Toggle", "_distanceDropdown/_distanceSlider 200");
+        Assert.True(Judge(Tee, 0f, 150 * Yard));
+        Assert.False(Judge(Tee, 0f, 300 * Yard));
+        Assert.True(Judge(Tee, -50 * Yard, 287 * Yard));
+        Assert.False(Judge(Tee, 50 * Yard, 287 * Yard));
+
+        Apply(Fairways, "_variant3Toggle");
+        Assert.True(Judge(Tee, 50 * Yard, 287 * Yard));
+        Assert.False(Judge(Tee, -50 * Yard, 287 * Yard));
+    }
+
+    [Fact]
+    public void AccuracyCountsTheTargetsShotsLessDeletedOnesAndStartsOverWithNewSettings()
+    {
+        StartPractice();
+        Apply(Greens, "_easy1Toggle");
+        Shot(155);
+        Shot(160);
+        Shot(80);
+        Assert.Equal(new[] { "67", "2", "1" }, Hud());
+        CGameManager.instance.UiHolder.NumericDisplays.DeleteShot(CFlightDataStorage.instance.GetMostRecentFlight());
+        Assert.Equal(new[] { "100", "2", "0" }, Hud());
+
+        Apply(Greens, "_easy2Toggle");
+        Assert.Equal(new[] { "-", "-", "-" }, Hud());
+        Shot(80);
+        Assert.Equal(new[] { "0", "0", "1" }, Hud());
+    }
+
+    [Fact]
+    public void ClosingThePracticeAreaEndsItsTargetsAfterRepeatedApplies()
+    {
+        StartPractice();
+        Apply(Greens, "_easy1Toggle");
+        Apply(Greens, "_easy1Toggle");
+        Run("click PracticeAreaHudView/_closeButton", "call ClubPopUpManager ClubPopUpManager.SetClub 7I");
+        Assert.Equal("PGDisabled", Host.Find("PracticeAreaHudView").GetComponent<Animator>().CurrentState);
+        Assert.Null(Object.FindObjectOfType<PracticeGreensTargetView>());
+        Shot(155);
+        Assert.Equal("hidden", HitMiss());
+        Assert.Equal(new[] { "1" }, Stored("SELECT a.typeId FROM Shot s JOIN Activity a ON a.id = s.activityId"));
+    }
+
+    [Fact]
+    public void LastAppliedSettingsAreReadBackAtTheNextStart()
+    {
+        StartPractice();
+        Apply(Greens, "_hardTargetSizeToggle", "_hard3Toggle");
+        Run("call PracticeAreaSettingsView PracticeAreaSettingsView.BackButtonClick");
+        Apply(Fairways, "_mediumWidthToggle", "_variant3Toggle", "_distanceDropdown/_distanceSlider 230");
+
+        Host.Reset();
+        MonoSingletonUtility.ClearSingletons();
+        LoginManager.LogOut();
+        StartPractice();
+        Run("click SettingsButton", "call PracticeAreaSettingsView PracticeAreaSettingsView.GreensClick");
+        Assert.True(Host.Find("_hardTargetSizeToggle").GetComponent<UnityEngine.UI.Toggle>().isOn);
+        Assert.True(Host.Find("_hard3Toggle").GetComponent<UnityEngine.UI.Toggle>().isOn);
+        Run("call _pgSettings PracticeGreensSettingsView.BackClicked", "call PracticeAreaSettingsView PracticeAreaSettingsView.FairwaysClick");
+        Assert.True(Host.Find("_mediumWidthToggle").GetComponent<UnityEngine.UI.Toggle>().isOn);
+        Assert.True(Host.Find("_variant3Toggle").GetComponent<UnityEngine.UI.Toggle>().isOn);
+        Assert.Equal("230", ScreenLine("_selectedDistance"));
     }
 }
