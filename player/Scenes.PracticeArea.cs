@@ -18,11 +18,11 @@ public static partial class Scenes
     {
         var ui = canvas.GetComponentInChildren<GameUIHolder>();
         var hud = ui.PracticeAreaHudView;
-        var hudButton = (MultipleImageButton)PracticeAreaGet(hud, "SettingsButton");
-        hudButton.onClick.AddListener(hud.OpenSettings);
+        ((MultipleImageButton)PracticeAreaGet(hud, "SettingsButton")).onClick.AddListener(hud.OpenSettings);
         ((Button)PracticeAreaGet(hud, "_closeButton")).onClick.AddListener(hud.CloseButtonClicked);
 
-        // One settings panel, saved hidden, holds the greens and fairways panels, each saved hidden.
+        // One settings panel, saved hidden, holds the greens and fairways panels (each saved hidden, each
+        // going back to it); the UI holder's greens panel is the one inside it.
         var area = ui.PracticeAreaSettingsView;
         var greens = (PracticeGreensSettingsView)PracticeAreaGet(area, "_pgSettings");
         var fairways = (FairwaysSettingsView)PracticeAreaGet(area, "_fairwaySettings");
