@@ -52,9 +52,6 @@ public static partial class Scenes
             trigger.triggers[1].eventID = EventTriggerType.PointerUp;
         }
 
-        Host.SetCount(ui.OfflinePanelTargetView, "_targetSprites", TargetGreens.Length);
-        Host.SetField(ui.GreenTargetView, "_drivingPin", Object.FindObjectOfType<RangeMarkers>().drivingPin);
-
         // The landing judge: 1 m above the ground it looks down on the target greens, and it holds the
         // fairway target, drawn only while fairways are on.
         var detect = Host.Add<GreensDetectService>(Host.Root("GreensDetectService"));
