@@ -5,14 +5,4 @@ public class ChallengeTopScore
 {
     public string Date { get; set; }
     public float Score { get; set; }
-
-    public ChallengeTopScore()
-    {
-    }
-
-    public ChallengeTopScore(string date, float score)
-    {
-        Date = date;
-        Score = score;
-    }
 }

@@ -1,16 +1,13 @@
-using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
 /// The popup of a multiplayer challenge that names the round and the player up.
 /// </summary>
-[RequireComponent(typeof(CanvasGroup))]
 public class NextPlayerPopUp : MonoBehaviour
 {
     public const string PathToPrefab = "Prefabs/Challenge/NextPlayerPopUp";
     private const string NextPlayerFormat = "NEXT UP: {0}";
-    private const float FadeInSeconds = 0.5f;
 
     [SerializeField] private Text _roundTxt;
     [SerializeField] private Text _playerNameTxt;
@@ -35,47 +32,22 @@ public class NextPlayerPopUp : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows the round and the player at once.
+    /// Shows the round and the player.
     /// </summary>
     public void SetPlayer(string roundText, string playerName)
     {
-        SetTexts(roundText, playerName);
+        _roundTxt.text = roundText.ToUpper();
+        _playerNameTxt.text = string.Format(NextPlayerFormat, playerName.ToUpper());
         gameObject.SetActive(true);
-        StopAllCoroutines();
-        GetComponent<CanvasGroup>().alpha = 1f;
     }
 
-    /// <summary>
-    /// Shows the round and the player, fading them in.
-    /// </summary>
     public void SetPlayerFade(string roundText, string playerName)
     {
-        SetTexts(roundText, playerName);
-        gameObject.SetActive(true);
-        StopAllCoroutines();
-        StartCoroutine(FadeIn());
+        SetPlayer(roundText, playerName);
     }
 
     public void TurnOffPopUp()
     {
-        StopAllCoroutines();
         gameObject.SetActive(false);
-    }
-
-    private void SetTexts(string roundText, string playerName)
-    {
-        _roundTxt.text = roundText.ToUpper();
-        _playerNameTxt.text = string.Format(NextPlayerFormat, playerName.ToUpper());
-    }
-
-    private IEnumerator FadeIn()
-    {
-        CanvasGroup canvasGroup = GetComponent<CanvasGroup>();
-        canvasGroup.alpha = 0f;
-        while (canvasGroup.alpha < 1f)
-        {
-            yield return null;
-            canvasGroup.alpha = Mathf.Min(1f, canvasGroup.alpha + Time.deltaTime / FadeInSeconds);
-        }
     }
 }

@@ -7,10 +7,6 @@ public class PLAYER
     public string playerName;
     public bool isLHanded;
 
-    public PLAYER()
-    {
-    }
-
     public PLAYER(string id, string name, bool isLeftHanded)
     {
         playerID = id;

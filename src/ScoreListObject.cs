@@ -9,15 +9,4 @@ public class ScoreListObject
     public DateTime date;
     public float distanceToPin;
     public float highScore;
-
-    public ScoreListObject()
-    {
-    }
-
-    public ScoreListObject(DateTime date, float distanceToPin, float highScore)
-    {
-        this.date = date;
-        this.distanceToPin = distanceToPin;
-        this.highScore = highScore;
-    }
 }

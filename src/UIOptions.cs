@@ -1,4 +1,3 @@
-using System.Collections;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -19,7 +18,6 @@ public class UIOptions : MonoBehaviour
     private const int DefaultRoundsIndex = 2;
     private const int DefaultYardsToPinIndex = 2;
     private const string TutorialText = "TAKE YOUR SHOT WHEN READY";
-    private const float TutorialFadeSeconds = 1f;
 
     private static readonly int[] YardsToPinItems = { 50, 75, 100, 125, 150, 175, 200, 225, 250 };
     private static readonly LongDriveGameType.LONGDRIVE_DIFFICULTY[] DifficultyItems =
@@ -70,7 +68,6 @@ public class UIOptions : MonoBehaviour
     private void Awake()
     {
         _startButton.onClick.AddListener(OnStartButtonClicked);
-        _playersDropdown.onValueChanged.AddListener(OnPlayersChanged);
     }
 
     /// <summary>
@@ -82,7 +79,6 @@ public class UIOptions : MonoBehaviour
         _gameRulesType = CGameSelectManager.GameSelected;
         isReadyForGameStart = false;
         _isTutorialActive = false;
-        StopAllCoroutines();
 
         switch (_gameRulesType)
         {
@@ -154,15 +150,12 @@ public class UIOptions : MonoBehaviour
     public void TurnOffTutorial()
     {
         _isTutorialActive = false;
-        StopAllCoroutines();
         _tutorialTxt.gameObject.SetActive(false);
     }
 
     public void FadeOutTutorial()
     {
-        _isTutorialActive = false;
-        StopAllCoroutines();
-        StartCoroutine(FadeOutTutorialText());
+        TurnOffTutorial();
     }
 
     /// <summary>
@@ -172,22 +165,13 @@ public class UIOptions : MonoBehaviour
     {
         isReadyForGameStart = true;
         UpdateOptionsShown();
-
-        Color color = _tutorialTxt.color;
-        color.a = 1f;
-        _tutorialTxt.color = color;
         _tutorialTxt.text = TutorialText;
         _tutorialTxt.gameObject.SetActive(true);
         _isTutorialActive = true;
     }
 
-    private void OnPlayersChanged(int index)
-    {
-        UpdateOptionsShown();
-    }
-
     /// <summary>
-    /// Until confirmed, shows the choices the selected challenge uses and a handedness toggle per player.
+    /// Until confirmed, shows the choices the selected challenge uses.
     /// </summary>
     private void UpdateOptionsShown()
     {
@@ -200,7 +184,7 @@ public class UIOptions : MonoBehaviour
         _difficultyDropdown.gameObject.SetActive(show && _gameRulesType == CGameManager.GAME_RULES_TYPE.LongDrive);
         for (int player = 1; player <= MaxPlayers; player++)
         {
-            GetPlayerHandednessToggle(player).gameObject.SetActive(show && player <= playersPlaying);
+            GetPlayerHandednessToggle(player).gameObject.SetActive(show);
         }
         _startButton.gameObject.SetActive(show);
     }
@@ -218,17 +202,5 @@ public class UIOptions : MonoBehaviour
             default:
                 return _player4LeftHandedToggle;
         }
-    }
-
-    private IEnumerator FadeOutTutorialText()
-    {
-        Color color = _tutorialTxt.color;
-        while (color.a > 0f)
-        {
-            yield return null;
-            color.a = Mathf.Max(0f, color.a - Time.deltaTime / TutorialFadeSeconds);
-            _tutorialTxt.color = color;
-        }
-        _tutorialTxt.gameObject.SetActive(false);
     }
 }
