@@ -145,7 +145,6 @@ public class ChallengeTests : TestHost
     {
         LogIn();
         Play(CGameManager.GAME_RULES_TYPE.Bullseye, "_roundsDropdown 0", "_yardsToPinDropdown \"75 YD\"");
-        var firstRun = SessionAndActivityManager.Instance.CurrentActivity.Id;
         Shot("carry=75 roll=0 offline=0");
         Run("click " + Results + "_closeBtn");
         Assert.Equal(new[] { "NEW CHALLENGE", "REPEAT CHALLENGE", "EXIT" }, Lines("Child1"));
@@ -162,9 +161,8 @@ public class ChallengeTests : TestHost
         Run("call GameManager CGameManager.RequestExitGame GameExitPanel", "click _exitButton", "wait 1");
         Assert.Equal(LoadLvls.MainMenuLevelName, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 
-        // The history's challenge button opens the stored run.
-        ChallengeLeaderboard.Create(true).ShowLeaderboardFor(firstRun, CGameManager.GAME_RULES_TYPE.Bullseye);
-        Run("wait 0.1");
+        // The history lists the latest run first; the first run's target practice icon shows it again.
+        Run("call History SessionHistoryView.OnOpenView", "click _challengesToggle", "click _historyItems1/TP");
         Assert.Equal("FINAL RESULTS - 75 YD", ScreenLine(Results + "_mainHeaderSPTxt"));
         Assert.Equal(new[] { "SHOT 1", "TOTAL" }, Lines("_shotNumberTxt"));
         Assert.Equal(new[] { "50", "50" }, Lines("_shotScoreTxt"));
