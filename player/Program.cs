@@ -42,19 +42,17 @@ public static class Program
                 case "quit": return false;
                 case "wait": Host.Run(float.Parse(words[1], CultureInfo.InvariantCulture)); return true;
                 case "screen": foreach (var l in Host.ScreenText()) output.WriteLine(l); return true;
-                case "click": Click(Object(words[1])); break;
-                case "set": Set(Object(words[1]), words[2]); break;
-                case "call": Call(Object(words[1]), words[2], words.Length > 3 ? words[3] : null); break;
-                case "shot": Shot(words.Skip(1)); break;
-                default: output.WriteLine("Unknown command: " + words[0]); return true;
+                case "click": Host.Frame(Click(Object(words[1]))); break;
+                case "set": Host.Frame(Set(Object(words[1]), words[2])); break;
+                case "call": Host.Frame(Call(Object(words[1]), words[2], words.Length > 3 ? words[3] : null)); break;
+                case "shot": Host.Frame(Shot(words.Skip(1))); break;
+                default: output.WriteLine("Unknown command: " + words[0]); break;
             }
         }
         catch (Exception ex) when (ex is ArgumentException || ex is IndexOutOfRangeException || ex is FormatException || ex is MissingMemberException)
         {
             output.WriteLine(ex.Message);
-            return true;
         }
-        Host.Frame();
         return true;
     }
 
@@ -69,27 +67,28 @@ public static class Program
         return Host.Find(path) ?? throw new ArgumentException("No object at " + path);
     }
 
-    static void Click(GameObject go)
+    static Action Click(GameObject go)
     {
         if (!go.activeInHierarchy) throw new ArgumentException(go.name + " is not shown");
-        if (!ExecuteEvents.Click(go)) throw new ArgumentException(go.name + " cannot be clicked");
+        if (ExecuteEvents.GetClickHandler(go) == null) throw new ArgumentException(go.name + " cannot be clicked");
+        return () => ExecuteEvents.Click(go);
     }
 
-    static void Set(GameObject go, string value)
+    static Action Set(GameObject go, string value)
     {
         var input = go.GetComponents<InputField>().FirstOrDefault();
         var dropdown = go.GetComponents<Dropdown>().FirstOrDefault();
         var slider = go.GetComponents<Slider>().FirstOrDefault();
         var toggle = go.GetComponents<Toggle>().FirstOrDefault();
-        if (input != null) input.Type(value);
-        else if (dropdown != null) dropdown.value = int.TryParse(value, out var i) ? i : dropdown.options.FindIndex(o => o.text == value);
-        else if (slider != null) slider.value = float.Parse(value, CultureInfo.InvariantCulture);
-        else if (toggle != null) toggle.isOn = bool.Parse(value);
-        else throw new ArgumentException(go.name + " has nothing to set");
+        if (input != null) return () => input.Type(value);
+        if (dropdown != null) return () => dropdown.value = int.TryParse(value, out var i) ? i : dropdown.options.FindIndex(o => o.text == value);
+        if (slider != null) { var v = float.Parse(value, CultureInfo.InvariantCulture); return () => slider.value = v; }
+        if (toggle != null) { var on = bool.Parse(value); return () => toggle.isOn = on; }
+        throw new ArgumentException(go.name + " has nothing to set");
     }
 
     /// <summary>Calls a public handler by name, as a scene's persistent call would.</summary>
-    static void Call(GameObject go, string target, string arg)
+    static Action Call(GameObject go, string target, string arg)
     {
         var dot = target.LastIndexOf('.');
         var component = go.GetComponents<Component>().FirstOrDefault(c => c.GetType().Name == target.Substring(0, dot))
@@ -98,8 +97,11 @@ public static class Program
             .FirstOrDefault(m => m.Name == target.Substring(dot + 1) && m.GetParameters().Length == (arg == null ? 0 : 1))
             ?? throw new MissingMemberException(target + " is not a handler");
         var args = arg == null ? new object[0] : new[] { Convert(arg, method.GetParameters()[0].ParameterType) };
-        var result = method.Invoke(component, args);
-        if (result is System.Collections.IEnumerator routine && component is MonoBehaviour mb) mb.StartCoroutine(routine);
+        return () =>
+        {
+            var result = method.Invoke(component, args);
+            if (result is System.Collections.IEnumerator routine && component is MonoBehaviour mb) mb.StartCoroutine(routine);
+        };
     }
 
     static object Convert(string value, Type type)
@@ -111,7 +113,7 @@ public static class Program
     }
 
     /// <summary>The launch monitor reports a shot with the given TFlightData values.</summary>
-    static void Shot(System.Collections.Generic.IEnumerable<string> values)
+    static Action Shot(System.Collections.Generic.IEnumerable<string> values)
     {
         var flight = new TFlightData();
         foreach (var pair in values)
@@ -120,6 +122,6 @@ public static class Program
             var field = typeof(TFlightData).GetField(kv[0]) ?? throw new ArgumentException("No shot value " + kv[0]);
             field.SetValue(flight, Convert(kv[1], field.FieldType));
         }
-        SecurityWrapperService.Instance.ReportShot(flight);
+        return () => SecurityWrapperService.Instance.ReportShot(flight);
     }
 }

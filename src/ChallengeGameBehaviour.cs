@@ -311,16 +311,16 @@ public abstract class ChallengeGameBehaviour : BaseGameBehaviour
                             "EXIT",
                             () =>
         {
-            _gameExitPanel.Hide();
+            _gameExitPanel.gameObject.SetActive(false);
             IsNewGame = true;
         },
         () =>
         {
-            _gameExitPanel.Hide();
+            _gameExitPanel.gameObject.SetActive(false);
             IsPlayAgain = true;
         }, () =>
         {
-            _gameExitPanel.Hide();
+            _gameExitPanel.gameObject.SetActive(false);
             ShutDownRequest();
         });
     }

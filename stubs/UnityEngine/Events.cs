@@ -142,10 +142,19 @@ namespace UnityEngine.EventSystems
 
     public static class ExecuteEvents
     {
+        /// <summary>The first object from go up its parents that handles a click, or null.</summary>
+        public static GameObject GetClickHandler(GameObject go)
+        {
+            for (var t = go.transform; t != null; t = t.parent)
+                if (t.gameObject.GetComponents<IPointerClickHandler>().Length > 0) return t.gameObject;
+            return null;
+        }
+
         /// <summary>Sends a pointer click to the first object from go up its parents that handles one, as a user's click does.</summary>
         public static bool Click(GameObject go)
         {
-            while (go.transform.parent != null && go.GetComponents<IPointerClickHandler>().Length == 0) go = go.transform.parent.gameObject;
+            go = GetClickHandler(go);
+            if (go == null) return false;
             var handlers = go.GetComponents<IPointerClickHandler>();
             var data = new PointerEventData(EventSystem.current) { pointerPress = go };
             foreach (var h in handlers) if (!(h is Behaviour b) || b.isActiveAndEnabled) h.OnPointerClick(data);
