@@ -92,7 +92,9 @@ public abstract class TestHost : IDisposable
 
     public void Dispose()
     {
+        var thrown = Host.Exceptions.ToList();
         Host.Reset();
         try { Directory.Delete(DataPath, true); } catch (IOException) { }
+        Assert.Empty(thrown.Select(e => e.ToString()));
     }
 }
