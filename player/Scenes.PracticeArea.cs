@@ -1,0 +1,120 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+/// <summary>
+/// Area J's part of the game scene: the practice area's HUD and settings panels (practice greens,
+/// fairways, their performance tables), the greens' detect service with the fairway target, and
+/// the target green prefabs.
+/// </summary>
+public static partial class Scenes
+{
+    static readonly string[] TargetGreens =
+    {
+        "TargetEasy1", "TargetEasy2", "TargetEasy3", "TargetMed4", "TargetMed5", "TargetMed6", "TargetHard7", "TargetHard8", "TargetHard9"
+    };
+
+    static partial void PracticeAreaInGame(GameObject canvas)
+    {
+        var ui = canvas.GetComponentInChildren<GameUIHolder>();
+        var hud = ui.PracticeAreaHudView;
+        var hudButton = (MultipleImageButton)PracticeAreaGet(hud, "SettingsButton");
+        hudButton.onClick.AddListener(hud.OpenSettings);
+        ((Button)PracticeAreaGet(hud, "_closeButton")).onClick.AddListener(hud.CloseButtonClicked);
+
+        // One settings panel, saved hidden, holds the greens and fairways panels, each saved hidden.
+        var area = ui.PracticeAreaSettingsView;
+        var greens = (PracticeGreensSettingsView)PracticeAreaGet(area, "_pgSettings");
+        var fairways = (FairwaysSettingsView)PracticeAreaGet(area, "_fairwaySettings");
+        Object.DestroyImmediate(ui.PracticeGreensSettingsView.gameObject);
+        ui.PracticeGreensSettingsView = greens;
+        area.gameObject.SetActive(false);
+        PracticeAreaPanel(greens, greens.SettingsClicked, greens.PerformanceClicked);
+        PracticeAreaPanel(fairways, fairways.SettingsClicked, fairways.PerformanceClicked);
+        foreach (var group in new[] { "_easyTargetSizeToggle _mediumTargetSizeToggle _hardTargetSizeToggle", "_easy1Toggle _easy2Toggle _easy3Toggle",
+            "_med1Toggle _med2Toggle _med3Toggle", "_hard1Toggle _hard2Toggle _hard3Toggle" })
+            PracticeAreaGroup(System.Array.ConvertAll(group.Split(' '), f => (Toggle)PracticeAreaGet(greens, f)));
+        PracticeAreaGroup((Toggle)PracticeAreaGet(fairways, "_easyWidthToggle"), (Toggle)PracticeAreaGet(fairways, "_mediumWidthToggle"), (Toggle)PracticeAreaGet(fairways, "_hardWidthToggle"));
+        var variants = System.Array.ConvertAll(new[] { "_variant1Toggle", "_variant2Toggle", "_variant3Toggle" }, f => (Toggle)PracticeAreaGet(fairways, f));
+        PracticeAreaGroup(variants);
+        foreach (var variant in variants)
+            variant.onValueChanged.AddListener(on => fairways.VariantClicked());
+
+        // The distance slider runs from 10 to 300; its buttons' triggers hold pointer down, then pointer up.
+        var slider = (DistanceSlider)PracticeAreaGet(greens, "distanceSlider");
+        slider.minValue = 10f;
+        slider.maxValue = 300f;
+        foreach (var field in new[] { "_decreaseEventTrigger", "_increaseEventTrigger" })
+        {
+            var trigger = (EventTrigger)PracticeAreaGet(slider, field);
+            Host.SetCount(trigger, "_triggers", 2);
+            trigger.triggers[0].eventID = EventTriggerType.PointerDown;
+            trigger.triggers[1].eventID = EventTriggerType.PointerUp;
+        }
+
+        Host.SetCount(ui.OfflinePanelTargetView, "_targetSprites", TargetGreens.Length);
+        Host.SetField(ui.GreenTargetView, "_drivingPin", Object.FindObjectOfType<RangeMarkers>().drivingPin);
+
+        // The landing judge: 1 m above the ground it looks down on the target greens, and it holds the
+        // fairway target, drawn only while fairways are on.
+        var detect = Host.Add<GreensDetectService>(Host.Root("GreensDetectService"));
+        Host.SetField(detect, "_detectHeight", 1f);
+        Host.Add<MeshRenderer>(((DogTargetHelper)PracticeAreaGet(detect, "_dogTargetHelper")).gameObject).enabled = false;
+
+        // Each target green: a quad on the range's layer whose texture is opaque inside its circle.
+        var green = new Texture2D(64, 64);
+        for (int y = 0; y < 64; y++)
+            for (int x = 0; x < 64; x++)
+                green.SetPixel(x, y, new Vector2(x - 31.5f, y - 31.5f).magnitude <= 32f ? new Color(0.3f, 0.6f, 0.2f, 1f) : Color.clear);
+        foreach (var name in TargetGreens)
+        {
+            var prefab = Resources.Load<GameObject>("TargetGreen/" + name);
+            prefab.layer = LayerMask.NameToLayer("Driving Range Environment");
+            Host.Add<MeshCollider>(prefab);
+            Host.Add<MeshRenderer>(prefab).material.mainTexture = green;
+        }
+    }
+
+    /// <summary>
+    /// A settings panel, saved hidden, whose top toggles switch between its settings and its performance
+    /// table; the table is saved hidden, and so is its row template with its icons off.
+    /// </summary>
+    static void PracticeAreaPanel(MonoBehaviour view, UnityEngine.Events.UnityAction settingsClicked, UnityEngine.Events.UnityAction performanceClicked)
+    {
+        view.gameObject.SetActive(false);
+        var settings = (Toggle)PracticeAreaGet(view, "_settingsToggle");
+        var performance = (Toggle)PracticeAreaGet(view, "_performanceToggle");
+        PracticeAreaGroup(settings, performance);
+        settings.onValueChanged.AddListener(on => settingsClicked());
+        performance.onValueChanged.AddListener(on => performanceClicked());
+        var content = (GameObject)PracticeAreaGet(view, "_performanceContent");
+        content.SetActive(false);
+        var row = (PracticeAreaPerformanceItemView)PracticeAreaGet(Host.Add<PerformanceView>(content), "_rowPrefab");
+        row.gameObject.SetActive(false);
+        foreach (var field in new[] { "PGTargetIcons", "FairwaysTargetIcons" })
+        {
+            Host.SetCount(row, field, TargetGreens.Length);
+            foreach (var icon in (GameObject[])PracticeAreaGet(row, field))
+                icon.SetActive(false);
+        }
+        ((GameObject)PracticeAreaGet(row, "_dogTargetIcon")).SetActive(false);
+    }
+
+    static void PracticeAreaGroup(params Toggle[] toggles)
+    {
+        var group = Host.Add<ToggleGroup>(Host.NewChild(toggles[0].transform.parent.gameObject, "ToggleGroup"));
+        foreach (var toggle in toggles)
+            toggle.group = group;
+    }
+
+    static object PracticeAreaGet(object target, string field)
+    {
+        for (var t = target.GetType(); t != null; t = t.BaseType)
+        {
+            var f = t.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+            if (f != null)
+                return f.GetValue(target);
+        }
+        return null;
+    }
+}
