@@ -53,7 +53,7 @@ public class SkillAssessmentTargetSetup
     public int CircleSize { get; set; }
 
     /// <summary>
-    /// A read-only view over the live list, so later AddShot or RemoveShot calls show through it.
+    /// A read-only view over the live list, so later AddShot calls show through it.
     /// </summary>
     public ReadOnlyCollection<SkillAssessmentShotData> Shots => _shots.AsReadOnly();
 
@@ -206,22 +206,9 @@ public class SkillAssessmentTargetSetup
     /// </summary>
     public void AddShot(SkillAssessmentShotData shot)
     {
-        if (_shots.Contains(shot))
-        {
-            return;
-        }
-
         shot.DynamicHandicap = GetDynamicHandicap(shot.DistanceToPin, Distance);
         _shots.Add(shot);
         _isCalculated = false;
-    }
-
-    public void RemoveShot(SkillAssessmentShotData shot)
-    {
-        if (_shots.Remove(shot))
-        {
-            _isCalculated = false;
-        }
     }
 
     /// <summary>

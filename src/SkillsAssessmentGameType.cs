@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
-using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -12,22 +10,14 @@ using UnityEngine;
 /// </summary>
 public class SkillsAssessmentGameType : GameImprovementBehaviour, ITargetHitResultReceiver
 {
-    private const string SA_SetupKey = "SA_Setup";
-
-    public const string DistancesListKey = "SADistancesList";
-    public const string ClubsListKey = "SAClubsList";
-    public const string ShotsPerTargetKey = "SAShotsPerTarget";
-    public const string CircleSizeKey = "SACircleSize";
-
     private const string NewGameButtonNameString = "NEW SKILLS ASSESSMENT";
     private const string RestartGameButtonNameString = "REPEAT SKILLS ASSESSMENT";
 
     /// <summary>
-    /// The setup played while none is saved: five targets from 50 to 150 yards, five shots at each,
-    /// on greens 30 yards across (the size the results graphs draw).
+    /// The setup played: five targets from 50 to 150 yards, five shots at each, on greens 30 yards
+    /// across (the size the results graphs draw).
     /// </summary>
     private static readonly float[] DistancesDefault = { 50f, 75f, 100f, 125f, 150f };
-    private const string ClubDefault = "UNDEFINED";
     private const int ShotsPerTargetDefault = 5;
     private const int CircleSizeDefault = 30;
 
@@ -50,69 +40,28 @@ public class SkillsAssessmentGameType : GameImprovementBehaviour, ITargetHitResu
         ShowSettings();
     }
 
-    public SAGameData GameData
-    {
-        get { return _gameData; }
-    }
-
-    /// <summary>
-    /// Null before the first target; otherwise currentPoint indexes the targets.
-    /// </summary>
     private SkillAssessmentTargetSetup ActiveTarget
     {
-        get
-        {
-            if (_gameData == null || _gameData.Targets == null || _gameData.Targets.Count == 0 || currentPoint < 0)
-            {
-                return null;
-            }
-
-            return _gameData.Targets[currentPoint];
-        }
+        get { return _gameData.Targets[currentPoint]; }
     }
 
     /// <summary>
-    /// This mode has no setup screen: the saved setup, or the default one, starts the game at once.
+    /// This mode has no setup screen: the default setup starts the game at once.
     /// </summary>
     public override void ShowSettings()
     {
-        int shotsPerTarget = ShotsPerTargetDefault;
-        int circleSize = CircleSizeDefault;
         var targetSetups = new List<SkillAssessmentTargetSetup>();
-
-        var savedSetup = GetSavedSetup();
-        if (savedSetup != null)
+        foreach (var distance in DistancesDefault)
         {
-            savedSetup.GetField(ref shotsPerTarget, ShotsPerTargetKey);
-            savedSetup.GetField(ref circleSize, CircleSizeKey);
-
-            // Distances are saved as text; a number is read as well.
-            var distances = savedSetup.GetField(DistancesListKey).list;
-            var clubNames = savedSetup.GetField(ClubsListKey).list;
-            for (int i = 0; i < distances.Count; i++)
+            targetSetups.Add(new SkillAssessmentTargetSetup
             {
-                targetSetups.Add(new SkillAssessmentTargetSetup
-                {
-                    Distance = distances[i].IsNumber ? distances[i].n : float.Parse(distances[i].str, CultureInfo.InvariantCulture),
-                    ClubName = clubNames[i].str,
-                    CircleSize = circleSize
-                });
-            }
-        }
-        else
-        {
-            foreach (var distance in DistancesDefault)
-            {
-                targetSetups.Add(new SkillAssessmentTargetSetup
-                {
-                    Distance = distance,
-                    ClubName = ClubDefault,
-                    CircleSize = circleSize
-                });
-            }
+                Distance = distance,
+                ClubName = Club.UndefinedClubName,
+                CircleSize = CircleSizeDefault
+            });
         }
 
-        SetupCompleted(shotsPerTarget, targetSetups);
+        SetupCompleted(ShotsPerTargetDefault, targetSetups);
     }
 
     private void SetupCompleted(int shotsPerTarget, List<SkillAssessmentTargetSetup> targetSetups)
@@ -125,45 +74,19 @@ public class SkillsAssessmentGameType : GameImprovementBehaviour, ITargetHitResu
         StartGameplay();
     }
 
+    /// <summary>
+    /// No setup is saved for this mode.
+    /// </summary>
     public override JSONObject GetSavedSetup()
     {
-        if (PlayerPrefs.HasKey(SA_SetupKey))
-        {
-            return JSONObject.Create(PlayerPrefs.GetString(SA_SetupKey));
-        }
         return null;
     }
 
     public override void ClearSavedSetup()
-    {
-        PlayerPrefs.DeleteKey(SA_SetupKey);
-    }
+    {}
 
     protected override void SaveCurrentSetupsToPlayerPrefs()
-    {
-        PlayerPrefs.SetString(SA_SetupKey, GetCurrentSetupJson().ToString());
-    }
-
-    private JSONObject GetCurrentSetupJson()
-    {
-        JSONObject distancesArray = JSONObject.arr;
-        JSONObject clubNamesArray = JSONObject.arr;
-
-        foreach (var targetSetup in _gameData.Targets)
-        {
-            distancesArray.Add(targetSetup.Distance.ToString(CultureInfo.InvariantCulture));
-            clubNamesArray.Add(targetSetup.ClubName);
-        }
-
-        var setupJson = JSONObject.Create();
-        setupJson.AddField(DistancesListKey, distancesArray);
-        setupJson.AddField(ClubsListKey, clubNamesArray);
-        setupJson.AddField(ShotsPerTargetKey, maxShotsPerPoint);
-        // Every target of a game has the same circle size.
-        setupJson.AddField(CircleSizeKey, _gameData.Targets[0].CircleSize);
-
-        return setupJson;
-    }
+    {}
 
     protected override void ShotStarted()
     {
@@ -223,8 +146,6 @@ public class SkillsAssessmentGameType : GameImprovementBehaviour, ITargetHitResu
 
         // The target rates the shot's dynamic handicap as it takes the shot.
         ActiveTarget.AddShot(_currentShotData);
-
-        AppLog.Log($"Skills assessment target {currentPoint + 1}, shot {ActiveTarget.Shots.Count}: distance to pin {_currentShotData.DistanceToPin:F1}, left/right {_currentShotData.LeftRightDistance:F1}, short/long {_currentShotData.ShortLongDistance:F1}, {(_currentShotData.IsHit ? "hit" : "miss")}, dynamic handicap {SkillAssessmentTargetSetup.GetHandicapString(_currentShotData.DynamicHandicap)}", true);
 
         if (LoginManager.IsUserLoggedIn)
         {
@@ -356,7 +277,7 @@ public class SkillsAssessmentGameType : GameImprovementBehaviour, ITargetHitResu
     }
 
     /// <summary>
-    /// Throws away the results view and the game data; the saved setup then starts a new game.
+    /// Throws away the results view; the setup then starts a new game.
     /// </summary>
     protected override void NewGame()
     {
@@ -367,8 +288,6 @@ public class SkillsAssessmentGameType : GameImprovementBehaviour, ITargetHitResu
         }
         _resultsView = null;
 
-        _gameData = null;
-
         base.NewGame();
     }
 
@@ -377,11 +296,6 @@ public class SkillsAssessmentGameType : GameImprovementBehaviour, ITargetHitResu
     /// </summary>
     protected override void RepeatGame()
     {
-        if (_gameData == null)
-        {
-            return;
-        }
-
         _gameData.Reset();
 
         if (_resultsView != null)
@@ -400,24 +314,5 @@ public class SkillsAssessmentGameType : GameImprovementBehaviour, ITargetHitResu
     protected override string RestartGameButtonName
     {
         get { return RestartGameButtonNameString; }
-    }
-
-    protected override void OnFlightWasDeleted(TFlightData flightData)
-    {
-        if (ActiveTarget != null)
-        {
-            // Shots are matched by flight shot id, since the deleted flight may not be the same
-            // object as the stored one.
-            var shotData = ActiveTarget.Shots.FirstOrDefault(shot => shot.ShotFlightData != null && shot.ShotFlightData.esnShotId == flightData.esnShotId);
-            if (shotData != null)
-            {
-                ActiveTarget.RemoveShot(shotData);
-            }
-
-            // The next shot number follows the shots that remain.
-            currentShot = ActiveTarget.Shots.Count + 1;
-        }
-
-        base.OnFlightWasDeleted(flightData);
     }
 }
