@@ -4,9 +4,9 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Skills Assessment's part of the game scene: what the scene and the results prefab would hold for
-/// the targets, the offline panel and the results pages (table rows, numbered greens, the camera the
-/// graphs are captured with).
+/// Skills Assessment's part of the game scene: the camera the results graphs are captured with and
+/// what the results prefab holds (table rows, the numbered green). The target greens, their driving
+/// pin and the offline panel's sprites are the practice area's part.
 /// </summary>
 public static partial class Scenes
 {
@@ -15,21 +15,6 @@ public static partial class Scenes
 
     static partial void SkillsAssessmentInGame(GameObject canvas)
     {
-        var uiHolder = canvas.GetComponentInChildren<GameUIHolder>();
-
-        // The target greens stand down range of the driving pin, on the tee line.
-        var drivingPin = SkillsAssessmentField<GameObject>(uiHolder.GreenTargetView, "_drivingPin");
-        drivingPin.transform.position = new Vector3(TFlightData.CenterLineX, 0f, 0f);
-
-        // One sprite per green of the offline panel, in field order.
-        var offlinePanel = uiHolder.OfflinePanelTargetView;
-        if (SkillsAssessmentField<RectTransform[]>(offlinePanel, "_targetSprites").Length == 0)
-        {
-            var fields = (PracticeAreaFieldType[])Enum.GetValues(typeof(PracticeAreaFieldType));
-            Host.SetField(offlinePanel, "_targetSprites", Array.ConvertAll(fields,
-                field => Host.NewChild(offlinePanel.gameObject, "Target" + field).AddComponent<RectTransform>()));
-        }
-
         // The results graphs are captured through the canvas camera.
         var canvasComponent = canvas.GetComponent<Canvas>();
         if (canvasComponent.worldCamera == null)
@@ -47,24 +32,13 @@ public static partial class Scenes
     static void SkillsAssessmentResults(SkillAssessmentPerformanceView view)
     {
         var overview = SkillsAssessmentField<SAPerformanceOverview>(view, "_overview");
-        if (SkillsAssessmentField<SAFinalScreenTargetTableRow[]>(overview, "_shotInfos").Length == 0)
-        {
-            var rows = new SAFinalScreenTargetTableRow[SkillsAssessmentTableRows];
-            for (int i = 0; i < rows.Length; i++)
-                rows[i] = Host.Add<SAFinalScreenTargetTableRow>(Host.NewChild(overview.gameObject, "TargetRow" + (i + 1)));
-            Host.SetField(overview, "_shotInfos", rows);
-            // A green's first child shows its target number.
-            Host.Add<Text>(Host.NewChild(SkillsAssessmentField<Image>(overview, "_greenTarget").gameObject, "TargetNumber"));
-        }
-
         var individualView = SkillsAssessmentField<SAPerformanceIndividualView>(view, "_individualView");
-        if (SkillsAssessmentField<SAPerformanceShotView[]>(individualView, "_shotInfos").Length == 0)
-        {
-            var rows = new SAPerformanceShotView[SkillsAssessmentTableRows];
-            for (int i = 0; i < rows.Length; i++)
-                rows[i] = Host.Add<SAPerformanceShotView>(Host.NewChild(individualView.gameObject, "ShotRow" + (i + 1)));
-            Host.SetField(individualView, "_shotInfos", rows);
-        }
+        if (SkillsAssessmentField<SAFinalScreenTargetTableRow[]>(overview, "_shotInfos").Length > 0)
+            return;
+        Host.SetCount(overview, "_shotInfos", SkillsAssessmentTableRows);
+        Host.SetCount(individualView, "_shotInfos", SkillsAssessmentTableRows);
+        // A green's first child shows its target number.
+        Host.Add<Text>(Host.NewChild(SkillsAssessmentField<Image>(overview, "_greenTarget").gameObject, "TargetNumber"));
     }
 
     static T SkillsAssessmentField<T>(object target, string name)
