@@ -18,11 +18,11 @@ public static partial class Scenes
     {
         var ui = canvas.GetComponentInChildren<GameUIHolder>();
         var hud = ui.PracticeAreaHudView;
-        var hudButton = (MultipleImageButton)PracticeAreaGet(hud, "SettingsButton");
-        hudButton.onClick.AddListener(hud.OpenSettings);
+        ((MultipleImageButton)PracticeAreaGet(hud, "SettingsButton")).onClick.AddListener(hud.OpenSettings);
         ((Button)PracticeAreaGet(hud, "_closeButton")).onClick.AddListener(hud.CloseButtonClicked);
 
-        // One settings panel, saved hidden, holds the greens and fairways panels, each saved hidden.
+        // One settings panel, saved hidden, holds the greens and fairways panels (each saved hidden, each
+        // going back to it); the UI holder's greens panel is the one inside it.
         var area = ui.PracticeAreaSettingsView;
         var greens = (PracticeGreensSettingsView)PracticeAreaGet(area, "_pgSettings");
         var fairways = (FairwaysSettingsView)PracticeAreaGet(area, "_fairwaySettings");
@@ -51,9 +51,6 @@ public static partial class Scenes
             trigger.triggers[0].eventID = EventTriggerType.PointerDown;
             trigger.triggers[1].eventID = EventTriggerType.PointerUp;
         }
-
-        Host.SetCount(ui.OfflinePanelTargetView, "_targetSprites", TargetGreens.Length);
-        Host.SetField(ui.GreenTargetView, "_drivingPin", Object.FindObjectOfType<RangeMarkers>().drivingPin);
 
         // The landing judge: 1 m above the ground it looks down on the target greens, and it holds the
         // fairway target, drawn only while fairways are on.

@@ -4,9 +4,9 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Skills Assessment's part of the game scene: the camera the results graphs are captured with and
-/// what the results prefab holds (table rows, the numbered green). The target greens, their driving
-/// pin and the offline panel's sprites are the practice area's part.
+/// Skills Assessment's part of the game scene: the driving pin the target greens stand from, the
+/// offline panel's sprites, the camera the results graphs are captured with and what the results
+/// prefab holds (table rows, the numbered green).
 /// </summary>
 public static partial class Scenes
 {
@@ -15,6 +15,11 @@ public static partial class Scenes
 
     static partial void SkillsAssessmentInGame(GameObject canvas)
     {
+        // The target greens stand down range of the range's driving pin; the offline panel has a sprite per green.
+        var uiHolder = canvas.GetComponentInChildren<GameUIHolder>();
+        Host.SetField(uiHolder.GreenTargetView, "_drivingPin", UnityEngine.Object.FindObjectOfType<RangeMarkers>().drivingPin);
+        Host.SetCount(uiHolder.OfflinePanelTargetView, "_targetSprites", Enum.GetValues(typeof(PracticeAreaFieldType)).Length);
+
         // The results graphs are captured through the canvas camera.
         var canvasComponent = canvas.GetComponent<Canvas>();
         if (canvasComponent.worldCamera == null)
