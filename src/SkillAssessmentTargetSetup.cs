@@ -15,6 +15,9 @@ public class SkillAssessmentTargetSetup
     /// handicap. For example 8 yards from the pin at a 100-yard target rates 3.
     /// </summary>
     private const float ScratchDistancePercent = 5f;
+    /// <summary>
+    /// The highest handicap index.
+    /// </summary>
     private const float MaxHandicap = 54f;
 
     private readonly List<SkillAssessmentShotData> _shots = new List<SkillAssessmentShotData>();
@@ -50,7 +53,7 @@ public class SkillAssessmentTargetSetup
     public int CircleSize { get; set; }
 
     /// <summary>
-    /// A read-only view over the live list, so later AddShot or RemoveShot calls show through it.
+    /// A read-only view over the live list, so later AddShot calls show through it.
     /// </summary>
     public ReadOnlyCollection<SkillAssessmentShotData> Shots => _shots.AsReadOnly();
 
@@ -203,22 +206,9 @@ public class SkillAssessmentTargetSetup
     /// </summary>
     public void AddShot(SkillAssessmentShotData shot)
     {
-        if (_shots.Contains(shot))
-        {
-            return;
-        }
-
         shot.DynamicHandicap = GetDynamicHandicap(shot.DistanceToPin, Distance);
         _shots.Add(shot);
         _isCalculated = false;
-    }
-
-    public void RemoveShot(SkillAssessmentShotData shot)
-    {
-        if (_shots.Remove(shot))
-        {
-            _isCalculated = false;
-        }
     }
 
     /// <summary>
