@@ -290,15 +290,15 @@ public abstract class GameImprovementBehaviour : BaseGameBehaviour, IGameImprove
     {
         _gameExitPanel.Show(NewGameButtonName, RestartGameButtonName, "EXIT", () =>
         {
-            _gameExitPanel.Hide();
+            _gameExitPanel.gameObject.SetActive(false);
             NewGame();
         }, () =>
         {
-            _gameExitPanel.Hide();
+            _gameExitPanel.gameObject.SetActive(false);
             RepeatGame();
         }, () =>
         {
-            _gameExitPanel.Hide();
+            _gameExitPanel.gameObject.SetActive(false);
             ExitGame();
         });
     }
