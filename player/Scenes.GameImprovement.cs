@@ -3,9 +3,9 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Bag Mapping's and Wedge Matrix's part of the game scene: the exit panel's button labels, the
-/// canvas camera the results are captured with, and what the modes' prefabs hold (club pickers,
-/// result rows, axis labels, saved state).
+/// Bag Mapping's and Wedge Matrix's part of the game scene: the canvas camera the results are
+/// captured with, and what the modes' prefabs hold (club pickers, result rows, carry/total pairs,
+/// saved state).
 /// </summary>
 public static partial class Scenes
 {
@@ -16,12 +16,6 @@ public static partial class Scenes
 
     static partial void GameImprovementInGame(GameObject canvas)
     {
-        // Each exit panel button shows its label on its second child.
-        var exitPanel = canvas.GetComponentInChildren<GameUIHolder>().GameExitPanel;
-        exitPanel.gameObject.SetActive(false);
-        foreach (var button in exitPanel.GetComponentsInChildren<Button>(true))
-            GameImprovementLabel(button.gameObject);
-
         // The results pages are captured through the canvas camera.
         var canvasComponent = canvas.GetComponent<Canvas>();
         if (canvasComponent.worldCamera == null)
@@ -35,11 +29,7 @@ public static partial class Scenes
         GameImprovementCount(Resources.Load<GameObject>(BagMappingSetupView.PathToPrefab).GetComponent<BagMappingSetupView>(), "_clubsPopups", BagMappingClubs);
         var bmResults = Resources.Load<GameObject>(BagMappingResultsView.PathToPrefab).GetComponent<BagMappingResultsView>();
         foreach (var overview in bmResults.GetComponentsInChildren<BagMappingSideFinalResultsView>(true))
-        {
             GameImprovementCount(overview, "_clubs", BagMappingClubs);
-            GameImprovementLabel(overview.transform.Find("_axisPrefab").gameObject);
-        }
-        GameImprovementLabel(bmResults.GetComponentInChildren<BagMappingTopFinalResultsView>(true).transform.Find("_axisMarker").gameObject);
         GameImprovementCount(bmResults.GetComponentInChildren<BagMappingIndividualResultsView>(true), "_shotInfos", BagMappingShotRows);
         GameImprovementCarryOrTotal(bmResults);
 
@@ -91,14 +81,5 @@ public static partial class Scenes
             if (field != null)
                 return (T)field.GetValue(target);
         }
-    }
-
-    /// <summary>An object whose second child holds its label.</summary>
-    static void GameImprovementLabel(GameObject go)
-    {
-        if (go.transform.childCount == 0)
-            Host.NewChild(go, "Line");
-        if (go.transform.childCount == 1)
-            Host.Add<Text>(Host.NewChild(go, "Label"));
     }
 }

@@ -145,7 +145,7 @@ public class BagMappingTests : TestHost
         Assert.Equal("12.0", ScreenLine("_gapToPrevClubValue"));
 
         Run("call BagMappingResultsView(Clone) BagMappingResultsView.OnCloseButtonClicked");
-        Assert.Equal("REPEAT BAG MAPPING", ScreenLine("_repeatGameButton/Label"));
+        Assert.Equal("REPEAT BAG MAPPING", ScreenLine("_repeatGameButton/Child1"));
         Run("click _repeatGameButton", "wait 1");
         Assert.Equal("CLUB 1 OF 3: 7I", ScreenLine("_pointInfoLine"));
         Assert.Null(ScreenLine("_pointNumberLabel"));

@@ -124,7 +124,7 @@ public class WedgeMatrixTests : TestHost
         Assert.Equal("SW", ScreenLine("_clubs1"));
 
         Run("call WedgeMatrixResultsView(Clone) WedgeMatrixResultsView.OnCloseButtonClicked");
-        Assert.Equal("NEW WEDGE MATRIX", ScreenLine("_newGameButton/Label"));
+        Assert.Equal("NEW WEDGE MATRIX", ScreenLine("_newGameButton/Child1"));
         Run("click _newGameButton");
         Assert.Null(ScreenLine("_clubs0"));
         Assert.Equal("3", ScreenLine("_shotsPerPointPopup"));
