@@ -7,7 +7,6 @@ namespace DalviRelWrapper
 {
     public enum RIPEBoxConnectionType
     {
-        RIPE_BOX_CONNECTION_NONE,
         RIPE_BOX_CONNECTION_DIRECT_MODE,
         RIPE_BOX_CONNECTION_NETWORK_MODE,
         RIPE_BOX_CONNECTION_USB_MODE
@@ -60,7 +59,6 @@ namespace Security
         public float BoxRoll { get; set; }
         public float BoxTilt { get; set; }
         public bool IsAlignmentMode { get; private set; }
-        public bool IsLefty { get; private set; }
 
         public event Action OnConnected;
         public event Action OnDisconnected;
@@ -83,7 +81,7 @@ namespace Security
         }
 
         public void SetAlignmentMode(bool on) { IsAlignmentMode = on; }
-        public void SetHandedness(bool isLefty) { IsLefty = isLefty; }
+        public void SetHandedness(bool isLefty) { }
 
         long shotCount;
 

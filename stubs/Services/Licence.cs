@@ -53,8 +53,7 @@ namespace DalviRelWrapper.DalviRelSW
 
     public class MMSFeatureFlagsForInspector
     {
-        public BitArray Flags { get; private set; } = new BitArray(0);
-        public void SetBitArray(BitArray flags) { Flags = new BitArray(flags); }
+        public void SetBitArray(BitArray flags) { }
     }
 }
 

@@ -5,8 +5,6 @@ public class NetworkInternetVerification
 
     public static NetworkInternetVerification instance { get { return _instance ?? (_instance = new NetworkInternetVerification()); } }
 
-    public bool IsInternetAvailable { get; private set; }
-
     /// <summary>Starts the check and returns at once.</summary>
-    public void VerifyInternetAvailability() { IsInternetAvailable = false; }
+    public void VerifyInternetAvailability() { }
 }

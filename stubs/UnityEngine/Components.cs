@@ -11,11 +11,8 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float fieldOfView = 60f;
-        public float nearClipPlane = 0.3f, farClipPlane = 1000f;
         public float orthographicSize = 5f;
         public bool orthographic;
-        public int cullingMask = -1;
-        public Color backgroundColor = Color.black;
         public int pixelWidth { get { return Screen.width; } }
         public int pixelHeight { get { return Screen.height; } }
         public float aspect { get { return (float)Screen.width / Screen.height; } }
@@ -55,34 +52,14 @@ namespace UnityEngine
             var v = WorldToViewportPoint(p);
             return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
         }
-
-        public Vector3 ScreenToViewportPoint(Vector3 p) { return new Vector3(p.x / pixelWidth, p.y / pixelHeight, p.z); }
-        public Vector3 ScreenToWorldPoint(Vector3 p) { return ViewportToWorldPoint(ScreenToViewportPoint(p)); }
-        public Vector3 ViewportToScreenPoint(Vector3 v) { return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z); }
-
-        public Ray ScreenPointToRay(Vector3 p)
-        {
-            var world = ScreenToWorldPoint(new Vector3(p.x, p.y, 1f));
-            return new Ray(transform.position, world - transform.position);
-        }
-
-        public Ray ViewportPointToRay(Vector3 v) { return ScreenPointToRay(ViewportToScreenPoint(v)); }
-        public void Render() { }
     }
-
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
 
     public class Canvas : Behaviour
     {
         public Camera worldCamera;
-        public RenderMode renderMode;
         public bool overrideSorting;
         public int sortingOrder;
         public int sortingLayerID;
-        public string sortingLayerName = "Default";
-        public float scaleFactor = 1f;
-        public float planeDistance = 100f;
-        public static void ForceUpdateCanvases() { }
     }
 
     public class CanvasGroup : Behaviour
@@ -97,46 +74,30 @@ namespace UnityEngine
     {
         /// <summary>The state last played, as Unity's Animator would enter it.</summary>
         public string CurrentState { get; private set; }
-        public float speed = 1f;
         public void Play(string stateName) { CurrentState = stateName; }
-        public void Play(string stateName, int layer) { CurrentState = stateName; }
-        public void Play(string stateName, int layer, float normalizedTime) { CurrentState = stateName; }
-        public void SetTrigger(string name) { CurrentState = name; }
-        public void ResetTrigger(string name) { }
-        public void SetBool(string name, bool value) { }
-        public void SetFloat(string name, float value) { }
-        public void SetInteger(string name, int value) { }
-        public void Rebind() { }
-        public void Update(float deltaTime) { }
     }
 
     public class Renderer : Component
     {
         Material _material;
         public bool enabled = true;
-        public Material material { get { return _material ?? (_material = new Material()); } set { _material = value; } }
-        public Material sharedMaterial { get { return material; } set { material = value; } }
+        public Material material { get { return _material ?? (_material = new Material()); } }
         public string sortingLayerName = "Default";
         public int sortingOrder;
-        public int sortingLayerID;
     }
 
     public class MeshRenderer : Renderer { }
 
     public class SpriteRenderer : Renderer
     {
-        public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX, flipY;
     }
 
     public class LineRenderer : Renderer
     {
         readonly List<Vector3> positions = new List<Vector3>();
         public Color startColor = Color.white, endColor = Color.white;
-        public float startWidth = 1f, endWidth = 1f;
         public AnimationCurve widthCurve = new AnimationCurve();
-        public bool useWorldSpace = true;
 
         public int positionCount
         {
@@ -146,7 +107,6 @@ namespace UnityEngine
 
         public void SetPosition(int index, Vector3 position) { positions[index] = position; }
         public Vector3 GetPosition(int index) { return positions[index]; }
-        public void SetPositions(Vector3[] p) { positionCount = p.Length; for (int i = 0; i < p.Length; i++) positions[i] = p[i]; }
     }
 
     public class Collider : Component
@@ -176,14 +136,11 @@ namespace UnityEngine
         public Vector3 origin;
         Vector3 _direction;
         public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; _direction = direction.normalized; }
-        public Vector3 direction { get { return _direction; } set { _direction = value.normalized; } }
-        public Vector3 GetPoint(float distance) { return origin + _direction * distance; }
+        public Vector3 direction { get { return _direction; } }
     }
 
     public struct RaycastHit
     {
-        public Vector3 point;
-        public Vector3 normal;
         public float distance;
         public Collider collider;
         public Vector2 textureCoord;
@@ -211,8 +168,6 @@ namespace UnityEngine
             return found;
         }
 
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, float.PositiveInfinity, -1); }
-
         static bool Hit(Collider c, Ray ray, out RaycastHit hit)
         {
             hit = new RaycastHit { collider = c };
@@ -225,8 +180,6 @@ namespace UnityEngine
                 float b = Vector3.Dot(oc, ray.direction), q = Vector3.Dot(oc, oc) - r * r;
                 if (q <= 0f || b > 0f || b * b - q < 0f) return false;
                 hit.distance = -b - Mathf.Sqrt(b * b - q);
-                hit.point = ray.GetPoint(hit.distance);
-                hit.normal = (hit.point - t.TransformPoint(sphere.center)).normalized;
                 return true;
             }
             // Boxes and quads are met in the collider's own space, where the ray keeps its world distances.
@@ -235,22 +188,17 @@ namespace UnityEngine
             if (c is BoxCollider box)
             {
                 float enter = float.NegativeInfinity, exit = float.PositiveInfinity;
-                int axis = 0;
                 for (int i = 0; i < 3; i++)
                 {
                     float min = box.center[i] - box.size[i] / 2f, max = box.center[i] + box.size[i] / 2f;
                     if (Mathf.Abs(d[i]) < 1e-9f) { if (o[i] < min || o[i] > max) return false; continue; }
                     float t0 = (min - o[i]) / d[i], t1 = (max - o[i]) / d[i];
                     if (t0 > t1) { var x = t0; t0 = t1; t1 = x; }
-                    if (t0 > enter) { enter = t0; axis = i; }
+                    if (t0 > enter) enter = t0;
                     exit = Mathf.Min(exit, t1);
                 }
                 if (enter > exit || enter < 0f) return false;
-                var n = Vector3.zero;
-                n[axis] = d[axis] > 0f ? -1f : 1f;
                 hit.distance = enter;
-                hit.point = ray.GetPoint(enter);
-                hit.normal = t.TransformDirection(n);
                 return true;
             }
             if (c is MeshCollider)
@@ -260,8 +208,6 @@ namespace UnityEngine
                 var p = o + d * at;
                 if (at < 0f || Mathf.Abs(p.x) > 0.5f || Mathf.Abs(p.y) > 0.5f) return false;
                 hit.distance = at;
-                hit.point = ray.GetPoint(at);
-                hit.normal = t.TransformDirection(Vector3.back);
                 hit.textureCoord = new Vector2(p.x + 0.5f, p.y + 0.5f);
                 return true;
             }
@@ -269,59 +215,32 @@ namespace UnityEngine
         }
     }
 
-    public class Shader : Object
-    {
-        public static Shader Find(string name) { return new Shader { name = name }; }
-    }
-
     public class Material : Object
     {
         readonly Dictionary<string, object> props = new Dictionary<string, object>();
-        public Shader shader;
-        public Material() { }
-        public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source) { shader = source.shader; foreach (var p in source.props) props[p.Key] = p.Value; }
 
-        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 
         T Get<T>(string name) { return props.TryGetValue(name, out var v) && v is T t ? t : default(T); }
         public float GetFloat(string name) { return Get<float>(name); }
         public void SetFloat(string name, float value) { props[name] = value; }
-        public int GetInt(string name) { return (int)Get<float>(name); }
-        public void SetInt(string name, int value) { props[name] = (float)value; }
-        public Color GetColor(string name) { return props.TryGetValue(name, out var v) ? (Color)v : Color.white; }
         public void SetColor(string name, Color value) { props[name] = value; }
-        public Vector4 GetVector(string name) { return Get<Vector4>(name); }
-        public void SetVector(string name, Vector4 value) { props[name] = value; }
         public Texture GetTexture(string name) { return Get<Texture>(name); }
         public void SetTexture(string name, Texture value) { props[name] = value; }
-        public bool HasProperty(string name) { return props.ContainsKey(name); }
-        public Vector2 GetTextureOffset(string name) { return Get<Vector2>(name + "_ST_offset"); }
         public void SetTextureOffset(string name, Vector2 value) { props[name + "_ST_offset"] = value; }
-        public Vector2 GetTextureScale(string name) { return props.TryGetValue(name + "_ST_scale", out var v) ? (Vector2)v : Vector2.one; }
         public void SetTextureScale(string name, Vector2 value) { props[name + "_ST_scale"] = value; }
     }
 
     public class Font : Object { }
 
-    public class Sprite : Object
-    {
-        public Texture2D texture;
-        public Rect rect;
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture, rect = rect }; }
-    }
+    public class Sprite : Object { }
 
-    public enum TextureFormat { Alpha8 = 1, ARGB32 = 5, RGB24 = 3, RGBA32 = 4 }
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp }
+    public enum TextureFormat { ARGB32 = 5, RGBA32 = 4 }
 
     public class Texture : Object
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public FilterMode filterMode;
-        public TextureWrapMode wrapMode;
     }
 
     public class Texture2D : Texture
@@ -343,10 +262,7 @@ namespace UnityEngine
         }
 
         public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
-        public Color[] GetPixels() { return (Color[])pixels.Clone(); }
         public void SetPixels(Color[] colors) { Array.Copy(colors, pixels, Math.Min(colors.Length, pixels.Length)); }
-        public Color32[] GetPixels32() { return Array.ConvertAll(pixels, c => (Color32)c); }
-        public void SetPixels32(Color32[] colors) { for (int i = 0; i < Math.Min(colors.Length, pixels.Length); i++) pixels[i] = colors[i]; }
 
         /// <summary>Reading the screen: nothing is rendered, so the pixels read are blank (transparent black).</summary>
         public void ReadPixels(Rect source, int destX, int destY)
@@ -356,24 +272,6 @@ namespace UnityEngine
         }
 
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
-        public bool Resize(int w, int h) { width = w; height = h; pixels = new Color[w * h]; return true; }
-
-        public bool LoadImage(byte[] data)
-        {
-            using (var bmp = SKBitmap.Decode(data))
-            {
-                if (bmp == null) return false;
-                Resize(bmp.Width, bmp.Height);
-                for (int y = 0; y < bmp.Height; y++)
-                    for (int x = 0; x < bmp.Width; x++)
-                    {
-                        var c = bmp.GetPixel(x, bmp.Height - 1 - y);
-                        pixels[y * width + x] = new Color32(c.Red, c.Green, c.Blue, c.Alpha);
-                    }
-                return true;
-            }
-        }
 
         internal byte[] Encode(SKEncodedImageFormat format, int quality)
         {
@@ -390,18 +288,10 @@ namespace UnityEngine
         }
     }
 
-    public class RenderTexture : Texture
-    {
-        public static RenderTexture active;
-        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
-    }
-
     public static class ImageConversion
     {
         public static byte[] EncodeToPNG(this Texture2D tex) { return tex.Encode(SKEncodedImageFormat.Png, 100); }
         public static byte[] EncodeToJPG(this Texture2D tex) { return tex.Encode(SKEncodedImageFormat.Jpeg, 75); }
-        public static byte[] EncodeToJPG(this Texture2D tex, int quality) { return tex.Encode(SKEncodedImageFormat.Jpeg, quality); }
-        public static bool LoadImage(this Texture2D tex, byte[] data) { return tex.LoadImage(data); }
     }
 
     /// <summary>Reads a local file or file:// URL at once; no network.</summary>
@@ -409,17 +299,12 @@ namespace UnityEngine
     {
         public WWW(string url)
         {
-            this.url = url;
             var path = url.StartsWith("file://") ? url.Substring(7) : url;
             try { bytes = File.ReadAllBytes(path); }
-            catch (Exception ex) { error = ex.Message; bytes = new byte[0]; }
+            catch (Exception) { bytes = new byte[0]; }
         }
 
-        public string url { get; }
         public byte[] bytes { get; }
-        public string error { get; }
-        public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
-        public bool isDone { get { return true; } }
         public override bool keepWaiting { get { return false; } }
         public void Dispose() { }
     }

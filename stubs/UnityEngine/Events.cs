@@ -10,7 +10,6 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
     [Serializable]
     public abstract class UnityEventBase
@@ -19,7 +18,6 @@ namespace UnityEngine.Events
         protected void Add(Delegate d) { listeners.Add(d); }
         protected void Remove(Delegate d) { int i = listeners.LastIndexOf(d); if (i >= 0) listeners.RemoveAt(i); }
         public void RemoveAllListeners() { listeners.Clear(); }
-        public int GetPersistentEventCount() { return 0; }
         protected IEnumerable<T> Listeners<T>() { return listeners.ToList().Cast<T>(); }
     }
 
@@ -38,25 +36,14 @@ namespace UnityEngine.Events
         public void RemoveListener(UnityAction<T0> call) { Remove(call); }
         public void Invoke(T0 arg0) { foreach (var l in Listeners<UnityAction<T0>>()) l(arg0); }
     }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0, T1> call) { Remove(call); }
-        public void Invoke(T0 arg0, T1 arg1) { foreach (var l in Listeners<UnityAction<T0, T1>>()) l(arg0, arg1); }
-    }
 }
 
 namespace UnityEngine.EventSystems
 {
     public abstract class UIBehaviour : MonoBehaviour
     {
-        protected virtual void Awake() { }
         protected virtual void OnEnable() { }
         protected virtual void Start() { }
-        protected virtual void OnDisable() { }
-        protected virtual void OnDestroy() { }
         public virtual bool IsActive() { return isActiveAndEnabled; }
     }
 
@@ -66,11 +53,9 @@ namespace UnityEngine.EventSystems
         public static EventSystem current
         {
             get { return _current != null ? _current : (_current = new GameObject("EventSystem").AddComponent<EventSystem>()); }
-            set { _current = value; }
         }
 
         public GameObject currentSelectedGameObject { get; private set; }
-        public bool alreadySelecting { get { return false; } }
 
         /// <summary>Selects an object, sending OnDeselect to the old one and OnSelect to the new one.</summary>
         public void SetSelectedGameObject(GameObject selected)
@@ -87,32 +72,20 @@ namespace UnityEngine.EventSystems
     public class BaseEventData
     {
         public BaseEventData(EventSystem eventSystem) { }
-        public GameObject selectedObject { get { return EventSystem.current.currentSelectedGameObject; } }
-        public bool used { get; private set; }
-        public void Use() { used = true; }
     }
 
     public class PointerEventData : BaseEventData
     {
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-        public Vector2 position;
-        public GameObject pointerPress;
-        public int clickCount = 1;
-        public enum InputButton { Left, Right, Middle }
-        public InputButton button;
     }
 
     public interface IEventSystemHandler { }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
-    public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
     public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
     public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
-    public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
+    public interface ISubmitHandler : IEventSystemHandler { }
 
-    public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, Drop, Scroll, UpdateSelected, Select, Deselect, Move, InitializePotentialDrag, BeginDrag, EndDrag, Submit, Cancel }
+    public enum EventTriggerType { PointerDown, PointerUp, PointerClick, Select, Deselect }
 
     public class EventTrigger : MonoBehaviour, IPointerClickHandler, ISelectHandler, IDeselectHandler, ISubmitHandler
     {
@@ -127,7 +100,7 @@ namespace UnityEngine.EventSystems
         }
 
         List<Entry> _triggers = new List<Entry>();
-        public List<Entry> triggers { get { return _triggers; } set { _triggers = value; } }
+        public List<Entry> triggers { get { return _triggers; } }
 
         void Execute(EventTriggerType id, BaseEventData data)
         {
@@ -137,7 +110,6 @@ namespace UnityEngine.EventSystems
         public virtual void OnPointerClick(PointerEventData eventData) { Execute(EventTriggerType.PointerClick, eventData); }
         public virtual void OnSelect(BaseEventData eventData) { Execute(EventTriggerType.Select, eventData); }
         public virtual void OnDeselect(BaseEventData eventData) { Execute(EventTriggerType.Deselect, eventData); }
-        public virtual void OnSubmit(BaseEventData eventData) { Execute(EventTriggerType.Submit, eventData); }
     }
 
     public static class ExecuteEvents
@@ -156,7 +128,7 @@ namespace UnityEngine.EventSystems
             go = GetClickHandler(go);
             if (go == null) return false;
             var handlers = go.GetComponents<IPointerClickHandler>();
-            var data = new PointerEventData(EventSystem.current) { pointerPress = go };
+            var data = new PointerEventData(EventSystem.current);
             foreach (var h in handlers) if (!(h is Behaviour b) || b.isActiveAndEnabled) h.OnPointerClick(data);
             return handlers.Length > 0;
         }

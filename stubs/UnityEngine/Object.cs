@@ -30,7 +30,6 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original) { return Host.Clone(original, null, false); }
         public static Object Instantiate(Object original, Transform parent) { return Host.Clone(original, parent, false); }
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) { return Host.Clone(original, parent, instantiateInWorldSpace); }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
             var clone = Host.Clone(original, null, false);
@@ -40,8 +39,6 @@ namespace UnityEngine
         }
         public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Instantiate((Object)original, parent, worldPositionStays); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
 
         public static void Destroy(Object obj) { Destroy(obj, 0f); }
         public static void Destroy(Object obj, float t) { if (!ReferenceEquals(obj, null)) Host.ScheduleDestroy(obj, t); }
@@ -78,10 +75,6 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }
-        public GameObject(string name, params Type[] types) : this(name, false)
-        {
-            foreach (var t in types) AddComponent(t);
-        }
 
         internal GameObject(string name, bool rect, Transform parent = null, bool prefab = false)
         {
@@ -109,8 +102,6 @@ namespace UnityEngine
             Host.Refresh(this);
         }
 
-        public bool CompareTag(string t) { return tag == t; }
-
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         public Component AddComponent(Type type) { return Host.AddComponent(this, type, placeholder); }
 
@@ -121,8 +112,6 @@ namespace UnityEngine
             if (found == null && placeholder && Host.CanAdd(type)) found = AddComponent(type);
             return found;
         }
-        public Component GetComponent(string type) { return components.FirstOrDefault(c => c.GetType().Name == type && !c.destroyed); }
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
         public T[] GetComponents<T>() { return components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray(); }
 
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
@@ -155,7 +144,6 @@ namespace UnityEngine
             return Host.AllObjects().FirstOrDefault(g => g.activeInHierarchy && (g.name == name || Host.PathOf(g).EndsWith("/" + name.TrimStart('/'))));
         }
         public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
         public static GameObject[] FindGameObjectsWithTag(string tag) { return Host.AllObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray(); }
     }
 
@@ -167,13 +155,8 @@ namespace UnityEngine
         public GameObject gameObject { get { return _go; } }
         public Transform transform { get { return _go?._transform; } }
         public override string name { get { return _go?.name; } set { if (_go != null) _go.name = value; } }
-        public string tag { get { return _go.tag; } set { _go.tag = value; } }
-        public bool CompareTag(string t) { return _go.tag == t; }
 
         public T GetComponent<T>() { return _go.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return _go.GetComponent(type); }
-        public bool TryGetComponent<T>(out T component) { return _go.TryGetComponent(out component); }
-        public T[] GetComponents<T>() { return _go.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return _go.GetComponentInChildren<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive) { return _go.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return _go.GetComponentsInChildren<T>(); }
@@ -201,22 +184,8 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         public Coroutine StartCoroutine(IEnumerator routine) { return Host.StartCoroutine(this, routine); }
-        public Coroutine StartCoroutine(string methodName)
-        {
-            var m = Host.FindMethod(GetType(), methodName);
-            return m == null ? null : StartCoroutine((IEnumerator)m.Invoke(this, null));
-        }
         public void StopCoroutine(Coroutine routine) { Host.StopCoroutine(routine); }
-        public void StopCoroutine(IEnumerator routine) { Host.StopCoroutines(c => c.owner == this && c.root == routine); }
         public void StopAllCoroutines() { Host.StopCoroutines(c => c.owner == this); }
-
-        public void Invoke(string methodName, float time) { StartCoroutine(Host.InvokeLater(this, methodName, time, -1f)); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { StartCoroutine(Host.InvokeLater(this, methodName, time, repeatRate)); }
-        public void CancelInvoke() { Host.StopCoroutines(c => c.owner == this && c.invoke != null); }
-        public void CancelInvoke(string methodName) { Host.StopCoroutines(c => c.owner == this && c.invoke == methodName); }
-        public bool IsInvoking(string methodName) { return Host.coroutines.Any(c => c.owner == this && c.invoke == methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
@@ -225,21 +194,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
 
-    [AttributeUsage(AttributeTargets.Field)]
-    public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int min, int max) { } }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public class HideInInspector : Attribute { }
-
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
@@ -247,13 +201,4 @@ namespace UnityEngine
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
         public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
     }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class DisallowMultipleComponent : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class ExecuteInEditMode : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
 }

@@ -15,39 +15,16 @@ namespace UnityEngine
         public static float time { get { return Host.time; } }
         public static float deltaTime { get { return Host.FrameTime * timeScale; } }
         public static float smoothDeltaTime { get { return deltaTime; } }
-        public static float unscaledDeltaTime { get { return Host.FrameTime; } }
-        public static float unscaledTime { get { return Host.frame * Host.FrameTime; } }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return Host.time; } }
-        public static float fixedDeltaTime { get { return Host.FrameTime; } }
-        public static int frameCount { get { return Host.frame; } }
     }
 
     public static class Debug
     {
         public static bool isDebugBuild { get { return false; } }
         public static void Log(object message) { Console.Error.WriteLine(message); }
-        public static void Log(object message, Object context) { Log(message); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-        public static void LogWarning(object message) { Log("Warning: " + message); }
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
-        public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
         public static void LogError(object message) { Log("Error: " + message); }
-        public static void LogError(object message, Object context) { LogError(message); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
         public static void LogException(Exception exception) { Log("Exception: " + exception); }
-        public static void LogException(Exception exception, Object context) { LogException(exception); }
-        public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
-        public static void Assert(bool condition, object message) { if (!condition) LogError("Assertion failed: " + message); }
         public static void Break() { }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
     }
-
-    public enum RuntimePlatform { WindowsPlayer, WindowsEditor, OSXPlayer, LinuxPlayer, Android, IPhonePlayer }
 
     public static class Application
     {
@@ -75,16 +52,10 @@ namespace UnityEngine
         public static event Action quitting;
         internal static void Quit_() { quitting?.Invoke(); }
 
-        public static string dataPath { get { return AppContext.BaseDirectory; } }
         public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
         public static bool isEditor { get { return false; } }
-        public static bool isPlaying { get { return true; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static string version { get { return "1.0"; } }
-        public static int targetFrameRate { get; set; }
-        public static bool runInBackground { get; set; }
         public static void Quit() { }
-        public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
     }
 
     public static class PlayerPrefs
@@ -115,7 +86,6 @@ namespace UnityEngine
         public static void Save() { File.WriteAllText(FilePath, JsonSerializer.Serialize(Values)); }
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
 
         public static void SetInt(string key, int value) { Set(key, value); }
         public static void SetFloat(string key, float value) { Set(key, (double)value); }
@@ -163,49 +133,34 @@ namespace UnityEngine
             return type.IsAbstract ? null : Host.Blank(type, Path.GetFileName(path));
         }
 
-        public static T[] LoadAll<T>(string path) where T : Object { return new T[0]; }
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
     }
 
     public class TextAsset : Object
     {
         readonly byte[] data;
-        public TextAsset() : this(new byte[0]) { }
-        public TextAsset(string text) : this(System.Text.Encoding.UTF8.GetBytes(text)) { }
         internal TextAsset(byte[] bytes) { data = bytes; }
         public string text { get { return System.Text.Encoding.UTF8.GetString(data).TrimStart('\uFEFF'); } }
-        public byte[] bytes { get { return data; } }
         public override string ToString() { return text; }
     }
 
-    public enum KeyCode { None, Backspace, Tab, Return, Escape, Space, Delete, UpArrow, DownArrow, RightArrow, LeftArrow }
+    public enum KeyCode { Tab }
 
     public static class Input
     {
         public static bool multiTouchEnabled { get; set; } = true;
-        public static Vector3 mousePosition { get { return Vector3.zero; } }
-        public static int touchCount { get { return 0; } }
         public static bool GetKeyDown(KeyCode key) { return false; }
-        public static bool GetKey(KeyCode key) { return false; }
-        public static bool GetKeyUp(KeyCode key) { return false; }
-        public static bool GetMouseButtonDown(int button) { return false; }
-        public static bool GetMouseButton(int button) { return false; }
-        public static bool GetMouseButtonUp(int button) { return false; }
     }
 
     public static class Screen
     {
         public static int width { get { return 1920; } }
         public static int height { get { return 1080; } }
-        public static float dpi { get { return 96f; } }
     }
 
     public struct LayerMask
     {
         static readonly List<string> names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
-        public int value;
-        public static implicit operator int(LayerMask m) { return m.value; }
-        public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
 
         public static int NameToLayer(string layerName)
         {
@@ -214,7 +169,6 @@ namespace UnityEngine
             return i;
         }
 
-        public static string LayerToName(int layer) { return layer >= 0 && layer < names.Count ? names[layer] : ""; }
         public static int GetMask(params string[] layerNames) { return layerNames.Aggregate(0, (m, n) => m | 1 << NameToLayer(n)); }
     }
 
@@ -222,13 +176,12 @@ namespace UnityEngine
     {
         public static Color color { get; set; }
         public static void DrawLine(Vector3 from, Vector3 to) { }
-        public static void DrawWireSphere(Vector3 center, float radius) { }
     }
 }
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public struct Scene
     {
@@ -237,8 +190,6 @@ namespace UnityEngine.SceneManagement
         internal Scene(string name, int index) { _name = name; _index = index; }
         public string name { get { return _name; } }
         public int buildIndex { get { return _index; } }
-        public bool isLoaded { get { return _name != null; } }
-        public bool IsValid() { return _name != null; }
     }
 
     public static class SceneManager
@@ -250,14 +201,5 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene() { return Host.activeScene; }
         public static void LoadScene(string sceneName) { Host.RequestScene(sceneName); }
-        public static void LoadScene(int sceneBuildIndex) { Host.RequestScene(Host.SceneName(sceneBuildIndex)); }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName)
-        {
-            var op = new AsyncOperation();
-            Host.RequestScene(sceneName);
-            op.isDone = true;
-            return op;
-        }
     }
 }

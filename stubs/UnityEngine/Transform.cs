@@ -6,8 +6,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum Space { World, Self }
-
     public class Transform : Component, IEnumerable
     {
         internal Transform _parent;
@@ -82,9 +80,7 @@ namespace UnityEngine
             get { return _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale); }
         }
 
-        public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
+        public Vector3 forward { get { return rotation * Vector3.forward; } }
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -92,31 +88,11 @@ namespace UnityEngine
             return _parent == null ? v : _parent.TransformPoint(v);
         }
 
-        public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
-
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             var v = _parent == null ? p : _parent.InverseTransformPoint(p);
             v = Quaternion.Inverse(_localRotation) * (v - _localPosition);
             return new Vector3(Div(v.x, _localScale.x), Div(v.y, _localScale.y), Div(v.z, _localScale.z));
-        }
-
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-
-        public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
-        public void Translate(Vector3 translation, Space relativeTo)
-        {
-            position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
-        }
-
-        public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
-        public void Rotate(Vector3 eulers, Space relativeTo)
-        {
-            var q = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self) _localRotation = _localRotation * q;
-            else rotation = q * rotation;
         }
 
         public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
@@ -135,7 +111,6 @@ namespace UnityEngine
             while (index >= children.Count && gameObject.placeholder) Host.NewPlaceholder("Child" + children.Count, this, false);
             return children[index];
         }
-        public int GetSiblingIndex() { return _parent == null ? Host.roots.IndexOf(gameObject) : _parent.children.IndexOf(this); }
         public void SetSiblingIndex(int index)
         {
             var list = _parent == null ? null : _parent.children;
@@ -145,8 +120,6 @@ namespace UnityEngine
         }
         public void SetAsFirstSibling() { SetSiblingIndex(0); }
         public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t._parent) if (t == p) return true; return false; }
-        public void DetachChildren() { foreach (var c in children.ToList()) c.SetParent(null); }
 
         public Transform Find(string path)
         {
@@ -164,8 +137,6 @@ namespace UnityEngine
             return t;
         }
 
-        public Transform FindChild(string path) { return Find(path); }
-
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
     }
 
@@ -179,9 +150,6 @@ namespace UnityEngine
             base.CopyTo(t);
             if (t is RectTransform r) { r._anchorMin = _anchorMin; r._anchorMax = _anchorMax; r._sizeDelta = _sizeDelta; r._pivot = _pivot; }
         }
-
-        public enum Axis { Horizontal, Vertical }
-        public enum Edge { Left, Right, Top, Bottom }
 
         Rect ParentRect { get { return _parent is RectTransform p ? p.rect : new Rect(0, 0, 0, 0); } }
 
@@ -209,7 +177,6 @@ namespace UnityEngine
         public Vector3 anchoredPosition3D
         {
             get { var p = anchoredPosition; return new Vector3(p.x, p.y, _localPosition.z); }
-            set { anchoredPosition = value; _localPosition.z = value.z; }
         }
 
         public Rect rect
@@ -225,12 +192,6 @@ namespace UnityEngine
         public Vector2 offsetMin
         {
             get { return anchoredPosition - Vector2.Scale(_sizeDelta, _pivot); }
-            set
-            {
-                var max = offsetMax;
-                _sizeDelta = max - value;
-                anchoredPosition = value + Vector2.Scale(_sizeDelta, _pivot);
-            }
         }
 
         public Vector2 offsetMax
@@ -242,31 +203,6 @@ namespace UnityEngine
                 _sizeDelta = value - min;
                 anchoredPosition = min + Vector2.Scale(_sizeDelta, _pivot);
             }
-        }
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            var pr = ParentRect;
-            if (axis == Axis.Horizontal) _sizeDelta.x = size - pr.width * (_anchorMax.x - _anchorMin.x);
-            else _sizeDelta.y = size - pr.height * (_anchorMax.y - _anchorMin.y);
-        }
-
-        public void GetWorldCorners(Vector3[] corners)
-        {
-            var r = rect;
-            corners[0] = TransformPoint(new Vector3(r.xMin, r.yMin));
-            corners[1] = TransformPoint(new Vector3(r.xMin, r.yMax));
-            corners[2] = TransformPoint(new Vector3(r.xMax, r.yMax));
-            corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin));
-        }
-
-        public void GetLocalCorners(Vector3[] corners)
-        {
-            var r = rect;
-            corners[0] = new Vector3(r.xMin, r.yMin);
-            corners[1] = new Vector3(r.xMin, r.yMax);
-            corners[2] = new Vector3(r.xMax, r.yMax);
-            corners[3] = new Vector3(r.xMax, r.yMin);
         }
     }
 }

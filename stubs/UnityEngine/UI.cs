@@ -14,17 +14,7 @@ namespace UnityEngine.UI
         public int currentVertCount { get { return positions.Count; } }
         public void Clear() { positions.Clear(); }
         public void AddVert(Vector3 position, Color32 color, Vector2 uv0) { positions.Add(position); }
-        public void AddVert(UIVertex v) { positions.Add(v.position); }
         public void AddTriangle(int idx0, int idx1, int idx2) { }
-        public void AddUIVertexQuad(UIVertex[] verts) { foreach (var v in verts) positions.Add(v.position); }
-    }
-
-    public struct UIVertex
-    {
-        public Vector3 position;
-        public Color32 color;
-        public Vector2 uv0;
-        public static UIVertex simpleVert { get { return new UIVertex { color = new Color32(255, 255, 255, 255) }; } }
     }
 
     public abstract class Graphic : UIBehaviour
@@ -34,18 +24,11 @@ namespace UnityEngine.UI
 
         public virtual Color color { get { return m_Color; } set { m_Color = value; } }
         public virtual Material material { get { return m_Material ?? (m_Material = new Material()); } set { m_Material = value; } }
-        public virtual Texture mainTexture { get { return null; } }
         public bool raycastTarget = true;
         public RectTransform rectTransform { get { return transform as RectTransform; } }
-        public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
 
         public void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha) { color = useAlpha ? targetColor : new Color(targetColor.r, targetColor.g, targetColor.b, color.a); }
-        public void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha, bool useRGB) { CrossFadeColor(targetColor, duration, ignoreTimeScale, useAlpha); }
         public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { var c = color; c.a = alpha; color = c; }
-
-        public virtual void SetAllDirty() { SetVerticesDirty(); }
-        public virtual void SetLayoutDirty() { }
-        public virtual void SetMaterialDirty() { }
 
         /// <summary>Rebuilds the mesh at once through OnPopulateMesh, as the canvas would before drawing.</summary>
         public virtual void SetVerticesDirty()
@@ -57,37 +40,21 @@ namespace UnityEngine.UI
         protected virtual void OnPopulateMesh(VertexHelper vh) { vh.Clear(); }
     }
 
-    public abstract class MaskableGraphic : Graphic
-    {
-        public bool maskable = true;
-    }
+    public abstract class MaskableGraphic : Graphic { }
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
-        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
-
         [SerializeField] Sprite m_Sprite;
         public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
-        public Sprite overrideSprite { get { return m_Sprite; } set { m_Sprite = value; } }
-        public Type type;
-        public FillMethod fillMethod = FillMethod.Radial360;
         public float fillAmount = 1f;
         public bool fillClockwise = true;
         public int fillOrigin;
-        public bool preserveAspect;
-        public override Texture mainTexture { get { return m_Sprite == null ? null : m_Sprite.texture; } }
-        public void SetNativeSize() { }
     }
 
     public class RawImage : MaskableGraphic
     {
         public Texture texture;
-        public Rect uvRect = new Rect(0, 0, 1, 1);
-        public override Texture mainTexture { get { return texture; } }
     }
-
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 
     public class Text : MaskableGraphic
     {
@@ -96,13 +63,6 @@ namespace UnityEngine.UI
         public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
         public Font font { get { return m_Font; } set { m_Font = value; } }
         public int fontSize = 14;
-        public FontStyle fontStyle;
-        public TextAnchor alignment;
-        public bool supportRichText = true;
-        public bool resizeTextForBestFit;
-        public float lineSpacing = 1f;
-        public float preferredWidth { get { return text.Length * fontSize * 0.5f; } }
-        public float preferredHeight { get { return fontSize * (1 + text.Count(ch => ch == '\n')); } }
     }
 
     [Serializable]
@@ -126,7 +86,7 @@ namespace UnityEngine.UI
 
     public class Selectable : UIBehaviour, ISelectHandler, IDeselectHandler
     {
-        public enum Transition { None, ColorTint, SpriteSwap, Animation }
+        public enum Transition { ColorTint }
         protected enum SelectionState { Normal, Highlighted, Pressed, Selected, Disabled }
 
         [SerializeField] bool m_Interactable = true;
@@ -135,8 +95,7 @@ namespace UnityEngine.UI
         public Transition transition = Transition.ColorTint;
         bool selected;
 
-        public Graphic targetGraphic { get { return m_TargetGraphic; } set { m_TargetGraphic = value; } }
-        public Image image { get { return m_TargetGraphic as Image; } set { m_TargetGraphic = value; } }
+        public Graphic targetGraphic { get { return m_TargetGraphic; } }
 
         public bool interactable
         {
@@ -187,11 +146,10 @@ namespace UnityEngine.UI
         public class ButtonClickedEvent : UnityEvent { }
 
         [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-        public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
+        public ButtonClickedEvent onClick { get { return m_OnClick; } }
 
         void Press() { if (IsActive() && IsInteractable()) m_OnClick.Invoke(); }
         public virtual void OnPointerClick(PointerEventData eventData) { Press(); }
-        public virtual void OnSubmit(BaseEventData eventData) { Press(); }
     }
 
     public class ToggleGroup : UIBehaviour
@@ -200,9 +158,6 @@ namespace UnityEngine.UI
         internal readonly List<Toggle> toggles = new List<Toggle>();
 
         public void NotifyToggleOn(Toggle toggle) { foreach (var t in toggles.ToList()) if (t != toggle) t.isOn = false; }
-        public bool AnyTogglesOn() { return toggles.Any(t => t.isOn); }
-        public IEnumerable<Toggle> ActiveToggles() { return toggles.Where(t => t.isOn); }
-        public void SetAllTogglesOff() { foreach (var t in toggles.ToList()) t.isOn = false; }
         public void RegisterToggle(Toggle t) { if (!toggles.Contains(t)) toggles.Add(t); }
         public void UnregisterToggle(Toggle t) { toggles.Remove(t); }
     }
@@ -238,7 +193,6 @@ namespace UnityEngine.UI
 
         void InternalToggle() { if (IsActive() && IsInteractable()) isOn = !isOn; }
         public virtual void OnPointerClick(PointerEventData eventData) { InternalToggle(); }
-        public virtual void OnSubmit(BaseEventData eventData) { InternalToggle(); }
     }
 
     public class Slider : Selectable
@@ -253,13 +207,6 @@ namespace UnityEngine.UI
         public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value, true); } }
         public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value, true); } }
         public virtual float value { get { return m_Value; } set { Set(value, true); } }
-        public float normalizedValue
-        {
-            get { return Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.InverseLerp(m_MinValue, m_MaxValue, m_Value); }
-            set { this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value); }
-        }
-
-        public virtual void SetValueWithoutNotify(float input) { Set(input, false); }
 
         protected virtual void Set(float input, bool sendCallback)
         {
@@ -277,11 +224,8 @@ namespace UnityEngine.UI
         public class OptionData
         {
             public string text;
-            public Sprite image;
             public OptionData() { }
             public OptionData(string text) { this.text = text; }
-            public OptionData(Sprite image) { this.image = image; }
-            public OptionData(string text, Sprite image) { this.text = text; this.image = image; }
         }
 
         [Serializable]
@@ -291,7 +235,7 @@ namespace UnityEngine.UI
         [SerializeField] int m_Value;
         public DropdownEvent onValueChanged = new DropdownEvent();
 
-        public List<OptionData> options { get { return m_Options; } set { m_Options = value; RefreshShownValue(); } }
+        public List<OptionData> options { get { return m_Options; } }
 
         public int value { get { return m_Value; } set { Set(value, true); } }
         public void SetValueWithoutNotify(int input) { Set(input, false); }
@@ -308,20 +252,13 @@ namespace UnityEngine.UI
         internal string CaptionText { get { return m_Value >= 0 && m_Value < m_Options.Count ? m_Options[m_Value].text : null; } }
 
         public void AddOptions(List<string> options) { m_Options.AddRange(options.Select(o => new OptionData(o))); RefreshShownValue(); }
-        public void AddOptions(List<OptionData> options) { m_Options.AddRange(options); RefreshShownValue(); }
-        public void AddOptions(List<Sprite> options) { m_Options.AddRange(options.Select(o => new OptionData(o))); RefreshShownValue(); }
         public void ClearOptions() { m_Options.Clear(); m_Value = 0; }
         public void RefreshShownValue() { }
-        public void Show() { }
-        public void Hide() { }
         public virtual void OnPointerClick(PointerEventData eventData) { }
     }
 
     public class InputField : Selectable, ISubmitHandler
     {
-        public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
-        public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
-
         [Serializable]
         public class SubmitEvent : UnityEvent<string> { }
 
@@ -329,8 +266,6 @@ namespace UnityEngine.UI
         public class OnChangeEvent : UnityEvent<string> { }
 
         [SerializeField] string m_Text = "";
-        public ContentType contentType;
-        public LineType lineType;
         public int characterLimit;
         public SubmitEvent onEndEdit = new SubmitEvent();
         public OnChangeEvent onValueChanged = new OnChangeEvent();
@@ -348,12 +283,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public void SetTextWithoutNotify(string input) { m_Text = input ?? ""; }
-        public bool isFocused { get { return EventSystem.current.currentSelectedGameObject == gameObject; } }
-        public void ActivateInputField() { Select(); }
-        public void DeactivateInputField() { if (isFocused) EventSystem.current.SetSelectedGameObject(null); }
-        public void ForceLabelUpdate() { }
-
         /// <summary>A user's typing: the text changes, then editing ends.</summary>
         public void Type(string value)
         {
@@ -361,8 +290,6 @@ namespace UnityEngine.UI
             text = value;
             onEndEdit.Invoke(m_Text);
         }
-
-        public virtual void OnSubmit(BaseEventData eventData) { onEndEdit.Invoke(m_Text); }
     }
 
 
@@ -371,47 +298,15 @@ namespace UnityEngine.UI
 
     public class LayoutElement : UIBehaviour
     {
-        public float minWidth = -1, minHeight = -1, preferredWidth = -1, preferredHeight = -1, flexibleWidth = -1, flexibleHeight = -1;
-        public bool ignoreLayout;
+        public float minWidth = -1;
     }
 
-    public abstract class LayoutGroup : UIBehaviour
-    {
-        public RectOffset padding = new RectOffset();
-        public TextAnchor childAlignment;
-    }
+    public class VerticalLayoutGroup : UIBehaviour { }
 
-    public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
+    public class GridLayoutGroup : UIBehaviour
     {
-        public float spacing;
-        public bool childForceExpandWidth = true, childForceExpandHeight = true, childControlWidth, childControlHeight;
-    }
-
-    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-
-    public class GridLayoutGroup : LayoutGroup
-    {
-        public enum Constraint { Flexible, FixedColumnCount, FixedRowCount }
         public Vector2 cellSize = new Vector2(100, 100);
-        public Vector2 spacing;
-        public Constraint constraint;
-        public int constraintCount = 2;
     }
 
 
-}
-
-namespace UnityEngine
-{
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-
-    [Serializable]
-    public class RectOffset
-    {
-        public int left, right, top, bottom;
-        public RectOffset() { }
-        public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
-        public int horizontal { get { return left + right; } }
-        public int vertical { get { return top + bottom; } }
-    }
 }
