@@ -44,6 +44,7 @@ namespace UnityEngine.EventSystems
     {
         protected virtual void OnEnable() { }
         protected virtual void Start() { }
+        protected virtual void OnDisable() { }
         public virtual bool IsActive() { return isActiveAndEnabled; }
     }
 
