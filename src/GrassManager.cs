@@ -9,8 +9,6 @@ public class GrassManager : MonoBehaviour
     public enum GrassType
     {
         GRASS_TYPE_NORMAL,
-        GRASS_TYPE_FIRM,
-        GRASS_TYPE_SOFT,
         GRASS_TYPE_GREEN
     }
 

@@ -3,7 +3,4 @@
 /// </summary>
 public interface IShowable
 {
-    void Show();
-
-    void Hide();
 }

@@ -3,13 +3,11 @@
 /// </summary>
 public class PLAYER
 {
-    public string playerID;
     public string playerName;
     public bool isLHanded;
 
     public PLAYER(string id, string name, bool isLeftHanded)
     {
-        playerID = id;
         playerName = name;
         isLHanded = isLeftHanded;
     }

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The driving pin and its parts. The game modes switch the parts on and off themselves; the
-/// toggle records whether the range is shown by its pin or by its yard markers.
+/// toggle between the range's pin and its yard markers keeps nothing the game reads.
 /// </summary>
 public class PinManager : MonoBehaviour
 {
@@ -11,15 +11,11 @@ public class PinManager : MonoBehaviour
     public GameObject targetRings;
     public GameObject yardMarkers;
 
-    public bool IsPinToggled { get; private set; }
-
     public void SetToggleToPin()
     {
-        IsPinToggled = true;
     }
 
     public void SetToggleToMarkers()
     {
-        IsPinToggled = false;
     }
 }

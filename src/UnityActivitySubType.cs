@@ -5,8 +5,6 @@
 /// </summary>
 public enum UnityActivitySubType
 {
-    None = 0,
-
     // Main activities.
     Practice = 1,
     ClosestToPin = 2,
@@ -18,6 +16,5 @@ public enum UnityActivitySubType
 
     // Sub-activities.
     BagMappingBM1 = 202,
-    WedgeMatrixWM1 = 203,
     SkillsAssessmentSA1 = 204,
 }

@@ -20,7 +20,6 @@ namespace Data.Provider
             if (table == null)
                 throw new DataEntryException(string.Format("{0} has no DataTable attribute.", type.Name));
 
-            Type = type;
             Name = table.Name;
 
             // Attribute.GetCustomAttribute follows a property override back to the base property,
@@ -40,7 +39,6 @@ namespace Data.Provider
             Columns = new[] { PrimaryKey }.Concat(columns.Where(c => c != PrimaryKey)).ToList();
         }
 
-        public Type Type { get; private set; }
         public string Name { get; private set; }
         public ColumnMapping PrimaryKey { get; private set; }
         public IList<ColumnMapping> Columns { get; private set; }
