@@ -90,6 +90,8 @@ public static class Program
     /// <summary>Calls a public handler by name, as a scene's persistent call would.</summary>
     static Action Call(GameObject go, string target, string arg)
     {
+        // The game scene loads only past LoadLvls's device check, never at a command's word.
+        if (arg == LoadLvls.GameLevelName) throw new ArgumentException("The game scene loads only past the device check");
         var dot = target.LastIndexOf('.');
         var component = go.GetComponents<Component>().FirstOrDefault(c => c.GetType().Name == target.Substring(0, dot))
             ?? throw new ArgumentException(go.name + " has no " + target.Substring(0, dot));

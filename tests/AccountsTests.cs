@@ -260,5 +260,10 @@ public class AccountsTests : TestHost
         Assert.NotNull(ScreenLine("_dashboardUserFeedback"));
         Run("wait 2.1");
         Assert.Null(ScreenLine("_dashboardUserFeedback"));
+
+        // No command of the start loads the game scene past the check.
+        Program.Execute("call Menu LoadLvls.Load " + LoadLvls.GameLevelName, Output);
+        Run("wait 4");
+        Assert.Equal(LoadLvls.MainMenuLevelName, SceneManager.GetActiveScene().name);
     }
 }
