@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 
 /// <summary>
-/// Area C's part of the main menu: the login screen, the registration view beside it, the device
+/// The accounts' part of the main menu: the login screen, the registration view beside it, the device
 /// registration form, the scene loading view and the profile button.
 /// </summary>
 public static partial class Scenes

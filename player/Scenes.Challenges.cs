@@ -4,7 +4,7 @@ public static partial class Scenes
 {
     /// <summary>
     /// The challenges' part of the game scene: the measuring line aimed at the pin, the exit panel
-    /// saved hidden, the challenge menu's two distance displays each in its own panel, and the
+    /// saved hidden, the challenge menu's two distance displays each in its own panel, the menu hidden, and the
     /// results prefab's item templates saved hidden.
     /// </summary>
     static partial void ChallengesInGame(GameObject canvas)
@@ -20,6 +20,7 @@ public static partial class Scenes
         {
             display.transform.SetParent(Host.NewChild(menu.gameObject, display.name + "Panel").transform);
         }
+        menu.SetAllActive(false);
 
         var results = Resources.Load<GameObject>("Prefabs/Challenge/ChallengeResults").GetComponent<ChallengeLeaderboard>();
         results.transform.Find("_shotItemMaster").gameObject.SetActive(false);

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Area E's part of the game scene: the club data panel (under GameUIHolder) and the shot history
+/// The displays' part of the game scene: the club data panel (under GameUIHolder) and the shot history
 /// panel, both saved hidden until their buttons show them, and the history's inspector-wired
 /// buttons and tab toggle.
 /// </summary>

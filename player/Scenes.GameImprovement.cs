@@ -1,11 +1,9 @@
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Bag Mapping's and Wedge Matrix's part of the game scene: the canvas camera the results are
-/// captured with, and what the modes' prefabs hold (club pickers, result rows, carry/total pairs,
-/// saved state).
+/// Bag Mapping's and Wedge Matrix's part of the game scene: what the modes' prefabs hold (club
+/// pickers, result rows, carry/total pairs, saved state).
 /// </summary>
 public static partial class Scenes
 {
@@ -16,16 +14,6 @@ public static partial class Scenes
 
     static partial void GameImprovementInGame(GameObject canvas)
     {
-        // The results pages are captured through the canvas camera.
-        var canvasComponent = canvas.GetComponent<Canvas>();
-        if (canvasComponent.worldCamera == null)
-        {
-            var camera = Host.NewChild(canvas, "CanvasCamera");
-            camera.transform.position = new Vector3(0f, 0f, -100f);
-            canvasComponent.worldCamera = Host.Add<Camera>(camera);
-            Host.Add<WidgetScreenshotUGUI>(camera);
-        }
-
         GameImprovementCount(Resources.Load<GameObject>(BagMappingSetupView.PathToPrefab).GetComponent<BagMappingSetupView>(), "_clubsPopups", BagMappingClubs);
         var bmResults = Resources.Load<GameObject>(BagMappingResultsView.PathToPrefab).GetComponent<BagMappingResultsView>();
         foreach (var overview in bmResults.GetComponentsInChildren<BagMappingSideFinalResultsView>(true))
@@ -45,7 +33,7 @@ public static partial class Scenes
         if (GameImprovementCount(wmResults, "_clubSwings", WedgeMatrixClubs))
         {
             // Each club row holds one figure per swing length.
-            var rows = GameImprovementField<System.Collections.Generic.List<WMClubSwingData>>(wmResults, "_clubSwings");
+            var rows = Host.GetField<System.Collections.Generic.List<WMClubSwingData>>(wmResults, "_clubSwings");
             for (int i = 0; i < rows.Count; i++)
                 foreach (SwingTypes swing in System.Enum.GetValues(typeof(SwingTypes)))
                     rows[i].Swings.Add(new WMSwingData { Type = swing, Value = Host.Add<Text>(Host.NewChild(wmResultsPrefab, "Club" + i + swing)) });
@@ -55,31 +43,21 @@ public static partial class Scenes
     /// <summary>The carry and total toggles of a results view are a pair, carry on.</summary>
     static void GameImprovementCarryOrTotal(Component view)
     {
-        var carry = GameImprovementField<Toggle>(view, "_carryToggle");
+        var carry = Host.GetField<Toggle>(view, "_carryToggle");
         if (carry.group != null)
             return;
         var group = Host.Add<ToggleGroup>(Host.NewChild(view.gameObject, "CarryOrTotal"));
         carry.isOn = true;
         carry.group = group;
-        GameImprovementField<Toggle>(view, "_totalToggle").group = group;
+        Host.GetField<Toggle>(view, "_totalToggle").group = group;
     }
 
     /// <summary>Gives a prefab's list its entries once; false when it already holds them.</summary>
     static bool GameImprovementCount(Component view, string field, int count)
     {
-        if (GameImprovementField<System.Collections.ICollection>(view, field).Count > 0)
+        if (Host.GetField<System.Collections.ICollection>(view, field).Count > 0)
             return false;
         Host.SetCount(view, field, count);
         return true;
-    }
-
-    static T GameImprovementField<T>(object target, string name)
-    {
-        for (var type = target.GetType(); ; type = type.BaseType)
-        {
-            var field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (field != null)
-                return (T)field.GetValue(target);
-        }
     }
 }

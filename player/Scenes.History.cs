@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-/// <summary>Area K: the session history panel and the stats window of the main menu.</summary>
+/// <summary>The history: the session history panel and the stats window of the main menu.</summary>
 public static partial class Scenes
 {
     static partial void HistoryInMainMenu(GameObject canvas)
@@ -13,22 +13,22 @@ public static partial class Scenes
         Tab(view, "_practiceToggle", tabs, view.OnPracticeTabToggle);
         Tab(view, "_challengesToggle", tabs, view.OnChallengesTabToggle);
         Tab(view, "_gameImprovementToggle", tabs, view.OnGameImprovementsTabToggle);
-        Part<Button>(view, "_prevPageButton").onClick.AddListener(view.OnPrevPageButtonClick);
-        Part<Button>(view, "_nextPageButton").onClick.AddListener(view.OnNextPageButtonClick);
-        var paRow = Part<PracticeAreaPerformanceItemView>(Part<PerformanceView>(view, "_paPerformance"), "_rowPrefab");
+        Host.GetField<Button>(view, "_prevPageButton").onClick.AddListener(view.OnPrevPageButtonClick);
+        Host.GetField<Button>(view, "_nextPageButton").onClick.AddListener(view.OnNextPageButtonClick);
+        var paRow = Host.GetField<PracticeAreaPerformanceItemView>(Host.GetField<PerformanceView>(view, "_paPerformance"), "_rowPrefab");
         Host.SetCount(paRow, "PGTargetIcons", 9);
         Host.SetCount(paRow, "FairwaysTargetIcons", 9);
         paRow.gameObject.SetActive(false);
         // The Wedge Matrix results: a row of four swing figures for each of its four clubs, four axis labels.
-        var wm = Part<WedgeMatrixResultsView>(view, "_wmResults");
+        var wm = Host.GetField<WedgeMatrixResultsView>(view, "_wmResults");
         foreach (var list in new[] { "_clubs", "_clubGraphs", "_clubSwings", "_axises" }) Host.SetCount(wm, list, 4);
-        foreach (var row in Part<System.Collections.Generic.List<WMClubSwingData>>(wm, "_clubSwings"))
+        foreach (var row in Host.GetField<System.Collections.Generic.List<WMClubSwingData>>(wm, "_clubSwings"))
             foreach (SwingTypes swing in System.Enum.GetValues(typeof(SwingTypes)))
                 row.Swings.Add(new WMSwingData { Type = swing, Value = Host.Add<Text>(Host.NewChild(wm.gameObject, "Swing" + row.Swings.Count)) });
         // The Skills Assessment overview: a table row for each of up to ten targets.
-        Host.SetCount(Part<SAPerformanceOverview>(Part<SkillAssessmentPerformanceView>(view, "_saPerformance"), "_overview"), "_shotInfos", 10);
+        Host.SetCount(Host.GetField<SAPerformanceOverview>(Host.GetField<SkillAssessmentPerformanceView>(view, "_saPerformance"), "_overview"), "_shotInfos", 10);
         foreach (var results in new[] { "_paPerformance", "_saPerformance", "_bmResults", "_wmResults" })
-            Part<Component>(view, results).gameObject.SetActive(false);
+            Host.GetField<Component>(view, results).gameObject.SetActive(false);
         foreach (var row in history.GetComponentsInChildren<SessionHistoryItem>())
         {
             Host.Add<Button>(row.gameObject).onClick.AddListener(row.OnActivityButtonClick);
@@ -46,7 +46,7 @@ public static partial class Scenes
         Host.Add<Text>(Host.NewChild(stats.DateInfoPanels[0], "Label"));
         foreach (var labels in new[] { "practiceLabel", "challengeLabels", "overallLabels" }) Host.SetCount(stats, labels, 2);
         Host.SetCount(stats, "YAxisLabels", 11);
-        Part<Image>(stats.graph, "_barPrefab").gameObject.SetActive(false);
+        Host.GetField<Image>(stats.graph, "_barPrefab").gameObject.SetActive(false);
         var filters = Host.Add<ToggleGroup>(Host.NewChild(stats.gameObject, "Filters"));
         stats.overallToggle.isOn = true;
         foreach (var filter in new[] { stats.practiceToggle, stats.challengeToggle, stats.overallToggle })
@@ -62,7 +62,7 @@ public static partial class Scenes
     /// <summary>A history tab: a toggle of the tab group, wired to its handler and to its label switch.</summary>
     static void Tab(SessionHistoryView view, string field, ToggleGroup tabs, UnityEngine.Events.UnityAction<bool> handler)
     {
-        var toggle = Part<Toggle>(view, field);
+        var toggle = Host.GetField<Toggle>(view, field);
         toggle.transform.SetParent(tabs.transform);
         toggle.group = tabs;
         var labels = Host.Add<HistoryToggleControl>(toggle.gameObject);
@@ -75,6 +75,6 @@ public static partial class Scenes
     {
         var parent = Host.NewChild(row.gameObject, fields[0].Substring(1, fields[0].Length - 5).ToUpper());
         Host.Add<Button>(parent).onClick.AddListener(click);
-        foreach (var field in fields) Part<Component>(row, field).transform.SetParent(parent.transform);
+        foreach (var field in fields) row.transform.Find(field).SetParent(parent.transform);
     }
 }

@@ -7,8 +7,8 @@ using UnityEngine.UI;
 /// </summary>
 public static partial class Scenes
 {
-    static readonly string[] ClubNames =
-        { "DR", "3W", "5W", "7W", "2H", "3H", "4H", "5H", "3I", "4I", "5I", "6I", "7I", "8I", "9I", "PW", "GW", "SW", "LW" };
+    // A toggle for each club, by its id, but the putter (the last).
+    const int ClubToggles = 19;
 
     static partial void PracticeInGame(GameObject canvas)
     {
@@ -18,10 +18,10 @@ public static partial class Scenes
             .onClick.AddListener(clubs.ShowClubSelectionPopup);
         // One group holds all the toggles of the popup (added first, so that each toggle is wired to it).
         Host.Add<ClubSelectionToggleGroup>(popup.gameObject);
-        Host.SetCount(popup, "_clubToggles", ClubNames.Length);
+        Host.SetCount(popup, "_clubToggles", ClubToggles);
         Host.SetCount(popup, "_clubCompareToggles", 5);
         var toggles = popup.GetComponentsInChildren<ClubSelectionToggle>(true);
-        for (int i = 0; i < ClubNames.Length; i++) toggles[i].ClubName = ClubNames[i];
+        for (int i = 0; i < ClubToggles; i++) toggles[i].ClubName = Club.GetClubNameFromID((i + 1).ToString());
 
         var labels = Host.NewChild(canvas, "UnitLabels");
         Label<UnitsLabelConverter>(labels, "DistanceUnits", "YD");

@@ -3,7 +3,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
-/// Area J's part of the game scene: the practice area's HUD and settings panels (practice greens,
+/// The practice area's part of the game scene: its HUD and settings panels (practice greens,
 /// fairways, their performance tables), the greens' detect service with the fairway target, and
 /// the target green prefabs.
 /// </summary>
@@ -18,14 +18,14 @@ public static partial class Scenes
     {
         var ui = canvas.GetComponentInChildren<GameUIHolder>();
         var hud = ui.PracticeAreaHudView;
-        ((MultipleImageButton)PracticeAreaGet(hud, "SettingsButton")).onClick.AddListener(hud.OpenSettings);
-        ((Button)PracticeAreaGet(hud, "_closeButton")).onClick.AddListener(hud.CloseButtonClicked);
+        Host.GetField<MultipleImageButton>(hud, "SettingsButton").onClick.AddListener(hud.OpenSettings);
+        Host.GetField<Button>(hud, "_closeButton").onClick.AddListener(hud.CloseButtonClicked);
 
         // One settings panel, saved hidden, holds the greens and fairways panels (each saved hidden, each
         // going back to it); the UI holder's greens panel is the one inside it.
         var area = ui.PracticeAreaSettingsView;
-        var greens = (PracticeGreensSettingsView)PracticeAreaGet(area, "_pgSettings");
-        var fairways = (FairwaysSettingsView)PracticeAreaGet(area, "_fairwaySettings");
+        var greens = Host.GetField<PracticeGreensSettingsView>(area, "_pgSettings");
+        var fairways = Host.GetField<FairwaysSettingsView>(area, "_fairwaySettings");
         Object.DestroyImmediate(ui.PracticeGreensSettingsView.gameObject);
         ui.PracticeGreensSettingsView = greens;
         area.gameObject.SetActive(false);
@@ -33,20 +33,20 @@ public static partial class Scenes
         PracticeAreaPanel(fairways, fairways.SettingsClicked, fairways.PerformanceClicked);
         foreach (var group in new[] { "_easyTargetSizeToggle _mediumTargetSizeToggle _hardTargetSizeToggle", "_easy1Toggle _easy2Toggle _easy3Toggle",
             "_med1Toggle _med2Toggle _med3Toggle", "_hard1Toggle _hard2Toggle _hard3Toggle" })
-            PracticeAreaGroup(System.Array.ConvertAll(group.Split(' '), f => (Toggle)PracticeAreaGet(greens, f)));
-        PracticeAreaGroup((Toggle)PracticeAreaGet(fairways, "_easyWidthToggle"), (Toggle)PracticeAreaGet(fairways, "_mediumWidthToggle"), (Toggle)PracticeAreaGet(fairways, "_hardWidthToggle"));
-        var variants = System.Array.ConvertAll(new[] { "_variant1Toggle", "_variant2Toggle", "_variant3Toggle" }, f => (Toggle)PracticeAreaGet(fairways, f));
+            PracticeAreaGroup(System.Array.ConvertAll(group.Split(' '), f => Host.GetField<Toggle>(greens, f)));
+        PracticeAreaGroup(Host.GetField<Toggle>(fairways, "_easyWidthToggle"), Host.GetField<Toggle>(fairways, "_mediumWidthToggle"), Host.GetField<Toggle>(fairways, "_hardWidthToggle"));
+        var variants = System.Array.ConvertAll(new[] { "_variant1Toggle", "_variant2Toggle", "_variant3Toggle" }, f => Host.GetField<Toggle>(fairways, f));
         PracticeAreaGroup(variants);
         foreach (var variant in variants)
             variant.onValueChanged.AddListener(on => fairways.VariantClicked());
 
         // The distance slider runs from 10 to 300; its buttons' triggers hold pointer down, then pointer up.
-        var slider = (DistanceSlider)PracticeAreaGet(greens, "distanceSlider");
+        var slider = Host.GetField<DistanceSlider>(greens, "distanceSlider");
         slider.minValue = 10f;
         slider.maxValue = 300f;
         foreach (var field in new[] { "_decreaseEventTrigger", "_increaseEventTrigger" })
         {
-            var trigger = (EventTrigger)PracticeAreaGet(slider, field);
+            var trigger = Host.GetField<EventTrigger>(slider, field);
             Host.SetCount(trigger, "_triggers", 2);
             trigger.triggers[0].eventID = EventTriggerType.PointerDown;
             trigger.triggers[1].eventID = EventTriggerType.PointerUp;
@@ -56,7 +56,7 @@ public static partial class Scenes
         // fairway target, drawn only while fairways are on.
         var detect = Host.Add<GreensDetectService>(Host.Root("GreensDetectService"));
         Host.SetField(detect, "_detectHeight", 1f);
-        Host.Add<MeshRenderer>(((DogTargetHelper)PracticeAreaGet(detect, "_dogTargetHelper")).gameObject).enabled = false;
+        Host.Add<MeshRenderer>(Host.GetField<DogTargetHelper>(detect, "_dogTargetHelper").gameObject).enabled = false;
 
         // Each target green: a quad on the range's layer whose texture is opaque inside its circle.
         var green = new Texture2D(64, 64);
@@ -79,22 +79,22 @@ public static partial class Scenes
     static void PracticeAreaPanel(MonoBehaviour view, UnityEngine.Events.UnityAction settingsClicked, UnityEngine.Events.UnityAction performanceClicked)
     {
         view.gameObject.SetActive(false);
-        var settings = (Toggle)PracticeAreaGet(view, "_settingsToggle");
-        var performance = (Toggle)PracticeAreaGet(view, "_performanceToggle");
+        var settings = Host.GetField<Toggle>(view, "_settingsToggle");
+        var performance = Host.GetField<Toggle>(view, "_performanceToggle");
         PracticeAreaGroup(settings, performance);
         settings.onValueChanged.AddListener(on => settingsClicked());
         performance.onValueChanged.AddListener(on => performanceClicked());
-        var content = (GameObject)PracticeAreaGet(view, "_performanceContent");
+        var content = Host.GetField<GameObject>(view, "_performanceContent");
         content.SetActive(false);
-        var row = (PracticeAreaPerformanceItemView)PracticeAreaGet(Host.Add<PerformanceView>(content), "_rowPrefab");
+        var row = Host.GetField<PracticeAreaPerformanceItemView>(Host.Add<PerformanceView>(content), "_rowPrefab");
         row.gameObject.SetActive(false);
         foreach (var field in new[] { "PGTargetIcons", "FairwaysTargetIcons" })
         {
             Host.SetCount(row, field, TargetGreens.Length);
-            foreach (var icon in (GameObject[])PracticeAreaGet(row, field))
+            foreach (var icon in Host.GetField<GameObject[]>(row, field))
                 icon.SetActive(false);
         }
-        ((GameObject)PracticeAreaGet(row, "_dogTargetIcon")).SetActive(false);
+        Host.GetField<GameObject>(row, "_dogTargetIcon").SetActive(false);
     }
 
     static void PracticeAreaGroup(params Toggle[] toggles)
@@ -102,16 +102,5 @@ public static partial class Scenes
         var group = Host.Add<ToggleGroup>(Host.NewChild(toggles[0].transform.parent.gameObject, "ToggleGroup"));
         foreach (var toggle in toggles)
             toggle.group = group;
-    }
-
-    static object PracticeAreaGet(object target, string field)
-    {
-        for (var t = target.GetType(); t != null; t = t.BaseType)
-        {
-            var f = t.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
-            if (f != null)
-                return f.GetValue(target);
-        }
-        return null;
     }
 }

@@ -43,8 +43,12 @@ public static partial class Scenes
     static void BuildMainMenu()
     {
         SecurityWrapperService.Start();
-        // The menu popup's prefab is saved hidden: MenuPopupData counts a shown popup as one in progress.
-        Resources.Load<GameObject>("Prefabs/MenuPopup").SetActive(false);
+        // The popups' prefabs are saved hidden: MenuPopupData counts a shown popup as one in progress, and
+        // the windows' data hide only their first copy.
+        foreach (var prefab in new[] { "MenuPopup", "UpgradeRequiredWindow", "EvaluationPeriodWindow" })
+        {
+            Resources.Load<GameObject>("Prefabs/" + prefab).SetActive(false);
+        }
         var canvas = Canvas();
         var uiData = Host.Add<UIData>(Host.Root("UIData"));
         Host.SetField(uiData, "mDontDestroy", true);
@@ -69,7 +73,12 @@ public static partial class Scenes
         Host.Root("DistanceLine", "DistanceLine");
         var rangeMarkers = Host.Add<RangeMarkers>(Host.Root("RangeMarkers"));
         rangeMarkers.drivingPin.transform.position = new Vector3(TFlightData.CenterLineX, 0f, 0f);
-        Host.SetField(Resources.Load<GameObject>("Prefabs/BallMarker").GetComponent<BallMarkerUGUI>(), "_colors", new Color[2]);
+        Host.SetField(Resources.Load<GameObject>("Prefabs/BallMarker").GetComponent<BallMarkerUGUI>(), "_colors", new[] { Color.red, Color.green, Color.yellow, Color.white });
+        // The results pages and graphs of the game modes are captured through the canvas camera.
+        var canvasCamera = Host.NewChild(canvas, "CanvasCamera");
+        canvasCamera.transform.position = new Vector3(0f, 0f, -100f);
+        canvas.GetComponent<Canvas>().worldCamera = Host.Add<Camera>(canvasCamera);
+        Host.Add<WidgetScreenshotUGUI>(canvasCamera);
         PracticeInGame(canvas);
         DisplaysInGame(canvas);
         GameImprovementInGame(canvas);

@@ -64,10 +64,11 @@ public class CGameScoreCard
     private List<PLAYER> _rankedPlayers = new List<PLAYER>();
     private List<LeaderboardEntry> _leaderboard = new List<LeaderboardEntry>();
 
-    [Obsolete("Holds the points type of the running challenge only; pass the points type where it is known.")]
+    [Obsolete("Holds the points type of the challenge on show only; pass the points type where it is known.")]
     public POINTS_TYPE pointsType
     {
         get { return _pointsType; }
+        set { _pointsType = value; }
     }
 
     public float DistanceToPin { get; private set; }

@@ -208,7 +208,8 @@ public class ChallengeLeaderboard : MonoBehaviour
             }
 
             _rankItemsList[i].SetRank(i + 1);
-            _rankItemsList[i].SetDate(topScores[i].Date);
+            DateTime date = DateTime.Parse(topScores[i].Date);
+            _rankItemsList[i].SetDate(date.Month + "/" + date.Day + "/" + date.Year);
             _rankItemsList[i].SetPoints(CGameScoreCard.GetFormattedScoreWithUnits(topScores[i].Score, pointsType));
             _rankItemsList[i].gameObject.SetActive(true);
             // Topscore dates are stored as strings and must be parseable by DateTime.Parse, or
@@ -314,6 +315,8 @@ public class ChallengeLeaderboard : MonoBehaviour
                 pointsType = CGameScoreCard.POINTS_TYPE.POINTS;
                 break;
         }
+        // The rank rows read the points type from the scorecard.
+        CGameScoreCard.instance.pointsType = pointsType;
 
         var history = DatabaseManager.GetChallengeHistory(activityId, Data.Activity.GetChallengesSubTypeForGameRulesType(gameRulesType));
 

@@ -1,13 +1,16 @@
+using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
 /// The popup of a multiplayer challenge that names the round and the player up.
 /// </summary>
+[RequireComponent(typeof(CanvasGroup))]
 public class NextPlayerPopUp : MonoBehaviour
 {
     public const string PathToPrefab = "Prefabs/Challenge/NextPlayerPopUp";
     private const string NextPlayerFormat = "NEXT UP: {0}";
+    private const float FadeOutSeconds = 3f;
 
     [SerializeField] private Text _roundTxt;
     [SerializeField] private Text _playerNameTxt;
@@ -39,15 +42,33 @@ public class NextPlayerPopUp : MonoBehaviour
         _roundTxt.text = roundText.ToUpper();
         _playerNameTxt.text = string.Format(NextPlayerFormat, playerName.ToUpper());
         gameObject.SetActive(true);
+        StopAllCoroutines();
+        GetComponent<CanvasGroup>().alpha = 1f;
     }
 
+    /// <summary>
+    /// Shows the round and the player, then fades them out and turns the popup off.
+    /// </summary>
     public void SetPlayerFade(string roundText, string playerName)
     {
         SetPlayer(roundText, playerName);
+        StartCoroutine(FadeOut());
     }
 
     public void TurnOffPopUp()
     {
+        StopAllCoroutines();
         gameObject.SetActive(false);
+    }
+
+    private IEnumerator FadeOut()
+    {
+        CanvasGroup canvasGroup = GetComponent<CanvasGroup>();
+        while (canvasGroup.alpha > 0f)
+        {
+            yield return null;
+            canvasGroup.alpha -= Time.deltaTime / FadeOutSeconds;
+        }
+        TurnOffPopUp();
     }
 }

@@ -56,11 +56,13 @@ public class NumericDisplays : MonoBehaviour
         InitializeReadouts();
         _lineGraphManager.Initialize(false);
         CFlightDataStorage.instance.OnFlightWasDeleted += OnFlightWasDeleted;
+        UnitsConverter.Instance.OnUnitsChanged += OnUnitsChanged;
     }
 
     private void OnDestroy()
     {
         CFlightDataStorage.instance.OnFlightWasDeleted -= OnFlightWasDeleted;
+        UnitsConverter.Instance.OnUnitsChanged -= OnUnitsChanged;
     }
 
     private void Update()
@@ -289,6 +291,24 @@ public class NumericDisplays : MonoBehaviour
         _offline.Initialize(0, OfflineMax, "OFFLINE", distanceUnits, true);
         ChallengeTotalDistance.Initialize(0, TotalMax, "TOTAL", distanceUnits);
         ChallengeOfflineDistance.Initialize(0, OfflineMax, "OFFLINE", distanceUnits, true);
+    }
+
+    /// <summary>
+    /// Titles take the new units and the shown shot is converted at once.
+    /// </summary>
+    private void OnUnitsChanged()
+    {
+        InitializeReadouts();
+        if (_shownFlight == null)
+        {
+            return;
+        }
+
+        ShowLaunchData(_shownFlight, true);
+        if (!_distancesPending && !_forceDistanceZero)
+        {
+            ShowDistances(_shownFlight, true);
+        }
     }
 
     /// <summary>

@@ -228,7 +228,9 @@ public class AccountsTests : TestHost
         RegisterDevice("ABC123");
         Assert.False(Shown("DeviceRegistrationView/_panel"));
         Assert.Equal(Data.User.UserStatus.DeviceOwner, LoginManager.UserData.Status);
-        Assert.Contains("\"status\": \"DeviceOwner\"", File.ReadAllText(Path.Combine(DataPath, "accounts.json")));
+        // The service keeps the new status: the next log-in brings it back.
+        LogIn();
+        Assert.Equal(Data.User.UserStatus.DeviceOwner, LoginManager.UserData.Status);
 
         RegisterDevice("abc123");
         Assert.Equal("This device is already registered to the user logged in.", ScreenLine("_errorText"));

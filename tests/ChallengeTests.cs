@@ -37,10 +37,10 @@ public class ChallengeTests : TestHost
         Play(CGameManager.GAME_RULES_TYPE.LongDrive, "_roundsDropdown 1", "_difficultyDropdown \"HARD - 50 YD\"");
         Assert.Equal("ROUND 1 OF 2", ScreenLine("_roundTxt"));
 
-        Run("wait 4", "shot carry=250.6 roll=20.6 offline=20", "wait 6");
+        Run("wait 4", "shot carry=250.6 roll=20.6 offline=20", "wait 4");
         Assert.Equal("TOTAL DISTANCE", ScreenLine("PillPanel/_headerTxt"));
         Assert.Equal("272 YD", ScreenLine("PillPanel/_valueTxt"));
-        Run("wait 4");
+        Run("wait 6");
         Assert.Equal("ROUND 2 OF 2", ScreenLine("_roundTxt"));
         Assert.Equal("1: 272 YD   2: -", ScreenLine("_scoresTxt"));
 
@@ -58,13 +58,13 @@ public class ChallengeTests : TestHost
         Assert.Equal("DISTANCE TO PIN", ScreenLine("PillPanel/_headerTxt"));
         Assert.Equal("125 YD", ScreenLine("PillPanel/_valueTxt"));
 
-        Run("wait 4", "shot carry=120.49 roll=0 offline=0", "wait 6");
+        Run("wait 4", "shot carry=120.49 roll=0 offline=0", "wait 4");
         Assert.Equal("13' 6\"", ScreenLine("PillPanel/_valueTxt"));
         var line = GameObject.FindGameObjectWithTag("DistanceLine");
         Assert.True(line.activeSelf);
         Assert.Equal(4.51f * 0.9144f, Vector3.Distance(line.transform.position, CGameManager.instance.pin.transform.position), 1);
 
-        Run("wait 4");
+        Run("wait 6");
         Assert.False(line.activeSelf);
         Assert.Equal("FINAL RESULTS - 125 YD", ScreenLine(Results + "_mainHeaderSPTxt"));
         Assert.Equal("13' 6\"", ScreenLine(Results + "_shotItemMaster(Clone)/_shotScoreTxt"));
@@ -76,10 +76,10 @@ public class ChallengeTests : TestHost
         Play(CGameManager.GAME_RULES_TYPE.Bullseye, "_roundsDropdown 2", "_yardsToPinDropdown \"75 YD\"");
         Assert.Equal("DISTANCE TO TARGET", ScreenLine("PillPanel/_headerTxt"));
 
-        Run("wait 4", "shot carry=72 roll=0 offline=3", "wait 6");
+        Run("wait 4", "shot carry=72 roll=0 offline=3", "wait 4");
         Assert.Equal("POINTS", ScreenLine("PillPanel/_headerTxt"));
         Assert.Equal("50 PTS", ScreenLine("PillPanel/_valueTxt"));
-        Run("wait 4");
+        Run("wait 6");
         Shot("carry=60 roll=0 offline=0");
         Shot("carry=40 roll=0 offline=0");
 
@@ -96,8 +96,10 @@ public class ChallengeTests : TestHost
         {
             turns.Add(ScreenLine("NextPlayerPopUp(Clone)/_roundTxt") + " " + ScreenLine("NextPlayerPopUp(Clone)/_playerNameTxt")
                 + " / " + ScreenLine("RoundsAndTurns(Clone)/_playerNameTxt") + " " + ScreenLine("_roundTxt"));
-            Shot(shot + " roll=0 offline=0");
+            // Each player hits at once: the popup goes away by itself.
+            Run("shot " + shot + " roll=0 offline=0", "wait 7");
         }
+        Run("wait 4");
 
         Assert.Equal(new[]
         {
@@ -106,6 +108,7 @@ public class ChallengeTests : TestHost
         }, turns);
         // Player 1 hit the bullseye and then missed (50 + 0), player 2 scored twice (30 + 30): the total wins.
         Assert.Equal("WINNER PLAYER2", ScreenLine("_winnerPlayerTxt"));
+        Assert.Null(ScreenLine("NextPlayerPopUp(Clone)/_playerNameTxt"));
         Assert.Equal(new[] { "Player2", "Player1" }, Lines(Results + "_rankItemMaster(Clone)/_playerNameTxt").Skip(1));
         Assert.Equal(new[] { "60 PTS", "50 PTS" }, Lines(Results + "_rankItemMaster(Clone)/_pinDistanceTxt").Skip(1));
     }
@@ -115,10 +118,12 @@ public class ChallengeTests : TestHost
     [InlineData(CGameManager.GAME_RULES_TYPE.ClosestToPin, "_yardsToPinDropdown \"225 YD\"", "PLAYER1", "6' 0\"|80' 9\"|195' 0\"")]
     public void PlayersRankByTheirBestShotLongestOrClosest(CGameManager.GAME_RULES_TYPE game, string option, string winner, string ranking)
     {
-        Play(game, "_playersDropdown 2", "_roundsDropdown 0", option);
+        Play(game, "_playersDropdown 2", "_roundsDropdown 1", option);
         Shot("carry=223 roll=0 offline=0");
         Shot("carry=250 roll=0 offline=-10");
         Shot("carry=200 roll=0 offline=60");
+        // The second round's shots are everyone's worst; player 3's first ball keeps his marker.
+        foreach (var player in new[] { 1, 2, 3 }) Shot("carry=100 roll=0 offline=60");
 
         Assert.Equal("WINNER " + winner, ScreenLine("_winnerPlayerTxt"));
         Assert.Equal(ranking.Split('|'), Lines(Results + "_rankItemMaster(Clone)/_pinDistanceTxt").Skip(1));

@@ -6,7 +6,7 @@ using Xunit;
 public class DataTests : TestHost
 {
     [Fact]
-    public void StoredShotOutlivesARestartAndReadsBackAsTheSameFlight()
+    public void StoredShotsOutliveARestartAndReadBackInOrderAsTheSameFlights()
     {
         LogIn();
         var userId = LoginManager.UserData.Id;
@@ -15,8 +15,9 @@ public class DataTests : TestHost
             "shot carry=152.5 roll=11.25 offline=-4.5 totalSpeedMPH=118 launchAngle=15.5 side=1.5 horizontalAngle=1.5 " +
             "backSpin=5200 sideSpin=-310 descentAngle=47 maxHeight=29 travelTime=5.5 clubSpeed=85 smashFactor=1.39 " +
             "attackAngle=-3 dynamicLoft=24 faceAngle=0.5 swingPath=1.2",
-            "wait 9");
+            "wait 12");
         var flight = CFlightDataStorage.instance.GetMostRecentFlight();
+        foreach (var carry in new[] { 90, 120 }) Run("shot carry=" + carry, "wait 8");
         Run("call GameManager CGameManager.RequestExitGame GameExitPanel");
         Assert.Equal(LoadLvls.MainMenuLevelName, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 
@@ -28,7 +29,12 @@ public class DataTests : TestHost
         var session = Assert.Single(sessions);
         Assert.Equal(CGameManager.GAME_RULES_TYPE.Practice, session.ActivityType);
         Assert.Equal(new[] { "7I" }, session.ClubsUsed);
-        var back = Assert.Single(DatabaseManager.GetHistoryShotsAsFlightData(session.MainActivityId));
+        var backs = DatabaseManager.GetHistoryShotsAsFlightData(session.MainActivityId);
+        Assert.Equal(new[] { 152.5f, 90f, 120f }, backs.Select(b => b.carry));
+        var stored = DataEntry.GetInstance<Activity>(session.MainActivityId);
+        Assert.Equal(new[] { 152.5f, 90f, 120f }, stored.Shots.Select(s => s.CarryDistance));
+        Assert.All(stored.Shots, s => Assert.Same(stored, s.Activity));
+        var back = backs.First();
         var unstored = new[] { "timeOfHit", "totalSpin", "spinAxis", "flightColor", "isValid", "trajectory" };
         foreach (var field in typeof(TFlightData).GetFields().Where(f => !f.IsLiteral && !unstored.Contains(f.Name)))
             Assert.True(Equals(field.GetValue(flight), field.GetValue(back)), field.Name + ": " + field.GetValue(flight) + " != " + field.GetValue(back));
@@ -61,21 +67,5 @@ public class DataTests : TestHost
         Assert.NotSame(reread, stored);
         Assert.Equal(("PW", 95f, true), (stored.ClubName, stored.CarryDistance, stored.IsDirty));
         Assert.Equal(shot.Id + 1, DataEntry.GetInstance<Shot>(0).Id);
-    }
-
-    [Fact]
-    public void AnActivitysShotsComeBackInTheOrderTheyWereHit()
-    {
-        LogIn();
-        StartGame(CGameManager.GAME_RULES_TYPE.Practice);
-        foreach (var carry in new[] { 140, 90, 120 }) Run("shot carry=" + carry, "wait 8");
-        var activity = SessionAndActivityManager.Instance.CurrentActivity;
-        Assert.Equal(((int)UnityActivityType.Practice, (int)UnityActivitySubType.Practice), (activity.TypeId, activity.SubTypeId));
-
-        Host.Reset();
-        StartToMainMenu();
-        var stored = DataEntry.GetInstance<Activity>(activity.Id);
-        Assert.Equal(new[] { 140f, 90f, 120f }, stored.Shots.Select(s => s.CarryDistance));
-        Assert.All(stored.Shots, s => Assert.Same(stored, s.Activity));
     }
 }

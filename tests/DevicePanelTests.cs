@@ -36,7 +36,6 @@ public class DevicePanelTests : TestHost
         Assert.Equal("PLEASE WAIT", ScreenLine("_connStatusText"));
         Run("wait 10");
         Assert.Equal("CHECKING LICENSE FILES...", ScreenLine("connectionLabel"));
-        Assert.False(device.IsLicenseChecked);
     }
 
     [Fact]

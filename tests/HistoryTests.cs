@@ -63,6 +63,7 @@ public class HistoryTests : TestHost
         var day = DateTime.Today.AddDays(-1);
         var practice = Store(GameType.Practice, day.AddHours(9), 20, 0, a => { a.TypeId = 101; a.SubTypeId = 1; a.DistanceToTarget = 60; });
         Store(GameType.LongDrive, day.AddHours(8), 10, 250, null, "DR", "DR");
+        Store(GameType.ClosestToPin, day.AddHours(7.5), 10, 3);
         Store(GameType.ClosestToPin, day.AddHours(7), 10);
         var bagMapping = Store(GameType.BagMapping, day.AddHours(6), 30, 0, a => a.TypeId = 102, "7I", "8I");
         bagMapping.AdditionalData = "{\\\"IntendedGap\\\":\\\"12\\\",\\\"GapTolerance\\\":\\\"2\\\"}";
@@ -79,11 +80,16 @@ public class HistoryTests : TestHost
         Assert.Equal("LEADERBOARD", ScreenLine("_rightHeader"));
         Assert.Equal("2", ScreenLine("_historyItems0/_shots"));
         // A challenge without stored scores has no leaderboard: its icon is greyed and its button off.
-        Assert.True(Host.Find("_historyItems1/CTP").activeSelf);
-        Assert.False(Host.Find("_historyItems1/CTP").GetComponent<Button>().interactable);
+        Assert.True(Host.Find("_historyItems2/CTP").activeSelf);
+        Assert.False(Host.Find("_historyItems2/CTP").GetComponent<Button>().interactable);
         Assert.True(Host.Find("_historyItems0/CTP").GetComponent<Button>().interactable);
-        Run("click _historyItems0/LD");
+        // Each stored leaderboard heads its column by its own game's points and dates its rows as the live one does.
+        Run("click _historyItems1/CTP");
+        Assert.Equal("PIN DISTANCE", ScreenLine("_rankItemMaster(Clone)/_pinDistanceTxt"));
+        Run("click ChallengeResults(Clone)/_closeBtn", "click _historyItems0/LD");
         Assert.Equal("250", ScreenLine("_shotItemMaster(Clone)/_shotScoreTxt"));
+        Assert.Equal("DISTANCE", ScreenLine("_rankItemMaster(Clone)/_pinDistanceTxt"));
+        Assert.Equal(day.Month + "/" + day.Day + "/" + day.Year, Screen().Where(l => l.Contains("_dateTxt: ")).ElementAt(1).Split(": ")[1]);
 
         Run("click _gameImprovementToggle");
         Assert.Equal("SKILLS PERFORMANCE", ScreenLine("_rightHeader"));

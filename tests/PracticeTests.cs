@@ -22,7 +22,7 @@ public class PracticeTests : TestHost
         Run("call \"Main Camera\" CGolfCamera.SetCameraBehavior CAMERA_45_DEGREES");
         Assert.Equal(new Vector3(162f, 76f, 158f), camera.position);
 
-        Run("shot carry=150 roll=10 offline=-6 totalSpeedMPH=120 launchAngle=14", "wait 1");
+        Run("shot carry=150 roll=10 offline=-6 totalSpeedMPH=120", "wait 1");
         Assert.Equal(CGameManager.GAME_SUBSTATE.WATCH_SHOT, Game.gameSubState);
         var ball = GameObject.Find(CBall.NewBallName).transform;
         Assert.InRange(ball.position.y, 1f, 40f);
@@ -80,9 +80,14 @@ public class PracticeTests : TestHost
     }
 
     [Fact]
-    public void RangeMarkersAndUnitLabelsFollowTheUnitsSetting()
+    public void RangeMarkersUnitLabelsAndTheHudFollowTheUnitsSetting()
     {
         StartGame(CGameManager.GAME_RULES_TYPE.Practice);
+        // Free practice shows neither the challenges' readouts nor the menu's windows.
+        Assert.Null(ScreenLine("_challengeTotalDistance/dataAmount"));
+        var canvas = GameObject.FindGameObjectWithTag("MainCanvas").transform;
+        Assert.All(new[] { "UpgradeRequiredWindow", "EvaluationPeriodWindow" }, w => Assert.False(canvas.Find(w + "(Clone) Level:2").gameObject.activeSelf));
+        Run("shot carry=150 roll=10", "wait 8");
         var marker = GameObject.Find("marker150L").transform;
         Assert.Equal(150f * Yard, marker.position.z, 3);
         Assert.Equal("20 x 30 YD", ScreenLine("TargetSize"));
@@ -92,12 +97,16 @@ public class PracticeTests : TestHost
         Assert.Equal("M", ScreenLine("DistanceUnits"));
         Assert.Equal("37 M WIDTH", ScreenLine("FairwayWidth"));
         Assert.Equal("18 x 27 M", ScreenLine("TargetSize"));
+        Assert.Equal("<color=#8bc400ff>CARRY / </color>M", ScreenLine("_carry/titleText"));
+        Assert.Equal("137", ScreenLine("_carry/dataAmount"));
 
         Run("call GameSettings GameSettings.SetMetricUnits False");
         Assert.Equal(150f * Yard, marker.position.z, 3);
         Assert.Equal("YD", ScreenLine("DistanceUnits"));
         Assert.Equal("40 YD WIDTH", ScreenLine("FairwayWidth"));
         Assert.Equal("20 x 30 YD", ScreenLine("TargetSize"));
+        Assert.Equal("<color=#8bc400ff>CARRY / </color>YD", ScreenLine("_carry/titleText"));
+        Assert.Equal("150", ScreenLine("_carry/dataAmount"));
     }
 
     [Fact]

@@ -53,6 +53,7 @@ public class TFlightData
     private const int RollPoints = 30;
     // Share of the carry at which the ball tops out when the launch angle cannot tell.
     private const float DefaultApex = 0.58f;
+    private const float DefaultLaunchAngle = 15f;
 
     public int esnShotId;
     /// <summary>Device time of the hit; unique per shot, it keys the session's flight storage.</summary>
@@ -193,7 +194,9 @@ public class TFlightData
         float rollM = flightData.roll * YardsToMeters;
         float offlineM = flightData.offline * YardsToMeters;
         float heightM = Mathf.Max(0f, flightData.maxHeight) * YardsToMeters;
-        float launchTan = Mathf.Tan(flightData.launchAngle * Mathf.Deg2Rad);
+        // A shot with neither a launch angle nor a height still rises, at a plain default launch angle.
+        float launchAngle = flightData.launchAngle > 0f || flightData.maxHeight > 0f ? flightData.launchAngle : DefaultLaunchAngle;
+        float launchTan = Mathf.Tan(launchAngle * Mathf.Deg2Rad);
 
         // Without a measured height, the apex of a drag-free flight with this launch and carry.
         if (heightM <= 0f && launchTan > 0f)

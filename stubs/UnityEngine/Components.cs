@@ -10,9 +10,8 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public float fieldOfView = 60f;
-        public float orthographicSize = 5f;
-        public bool orthographic;
+        // Unity's default vertical field of view, 60 degrees: the tangent of its half.
+        const float HalfFieldOfViewTan = 0.57735027f;
         public int pixelWidth { get { return Screen.width; } }
         public int pixelHeight { get { return Screen.height; } }
         public float aspect { get { return (float)Screen.width / Screen.height; } }
@@ -34,16 +33,14 @@ namespace UnityEngine
         public Vector3 WorldToViewportPoint(Vector3 p)
         {
             var local = transform.InverseTransformPoint(p);
-            if (orthographic)
-                return new Vector3(0.5f + local.x / (2f * orthographicSize * aspect), 0.5f + local.y / (2f * orthographicSize), local.z);
-            float h = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * local.z;
+            float h = HalfFieldOfViewTan * local.z;
             if (Mathf.Abs(h) < 1e-6f) h = 1e-6f;
             return new Vector3(0.5f + local.x / (2f * h * aspect), 0.5f + local.y / (2f * h), local.z);
         }
 
         public Vector3 ViewportToWorldPoint(Vector3 v)
         {
-            float h = orthographic ? orthographicSize : Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * v.z;
+            float h = HalfFieldOfViewTan * v.z;
             return transform.TransformPoint(new Vector3((v.x - 0.5f) * 2f * h * aspect, (v.y - 0.5f) * 2f * h, v.z));
         }
 
@@ -67,7 +64,6 @@ namespace UnityEngine
         public float alpha = 1f;
         public bool interactable = true;
         public bool blocksRaycasts = true;
-        public bool ignoreParentGroups;
     }
 
     public class Animator : Behaviour
@@ -112,7 +108,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled = true;
-        public bool isTrigger;
     }
 
     public class BoxCollider : Collider
@@ -158,7 +153,7 @@ namespace UnityEngine
             bool found = false;
             foreach (var c in Object.FindObjectsOfType<Collider>())
             {
-                if (!c.enabled || c.isTrigger || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
+                if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
                 if (Hit(c, ray, out var hit) && hit.distance <= maxDistance && (!found || hit.distance < hitInfo.distance))
                 {
                     hitInfo = hit;

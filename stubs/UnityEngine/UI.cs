@@ -105,7 +105,7 @@ namespace UnityEngine.UI
 
         public virtual bool IsInteractable()
         {
-            foreach (var g in GetComponentsInParent<CanvasGroup>()) { if (!g.interactable) return false; if (g.ignoreParentGroups) break; }
+            foreach (var g in GetComponentsInParent<CanvasGroup>()) if (!g.interactable) return false;
             return m_Interactable;
         }
 
@@ -154,7 +154,6 @@ namespace UnityEngine.UI
 
     public class ToggleGroup : UIBehaviour
     {
-        public bool allowSwitchOff;
         internal readonly List<Toggle> toggles = new List<Toggle>();
 
         public void NotifyToggleOn(Toggle toggle) { foreach (var t in toggles.ToList()) if (t != toggle) t.isOn = false; }
@@ -188,7 +187,7 @@ namespace UnityEngine.UI
         void Set(bool value, bool notify)
         {
             if (m_IsOn == value) return;
-            if (!value && m_Group != null && !m_Group.allowSwitchOff && isActiveAndEnabled && !m_Group.toggles.Any(t => t != this && t.isOn)) return;
+            if (!value && m_Group != null && isActiveAndEnabled && !m_Group.toggles.Any(t => t != this && t.isOn)) return;
             m_IsOn = value;
             if (value) m_Group?.NotifyToggleOn(this);
             if (graphic != null) graphic.CrossFadeAlpha(value ? 1f : 0f, 0f, true);
@@ -255,23 +254,17 @@ namespace UnityEngine.UI
         /// <summary>The caption the closed dropdown shows: the text of the chosen option.</summary>
         internal string CaptionText { get { return m_Value >= 0 && m_Value < m_Options.Count ? m_Options[m_Value].text : null; } }
 
-        public void AddOptions(List<string> options) { m_Options.AddRange(options.Select(o => new OptionData(o))); RefreshShownValue(); }
+        public void AddOptions(List<string> options) { m_Options.AddRange(options.Select(o => new OptionData(o))); }
         public void ClearOptions() { m_Options.Clear(); m_Value = 0; }
-        public void RefreshShownValue() { }
         public virtual void OnPointerClick(PointerEventData eventData) { }
     }
 
     public class InputField : Selectable, ISubmitHandler
     {
         [Serializable]
-        public class SubmitEvent : UnityEvent<string> { }
-
-        [Serializable]
         public class OnChangeEvent : UnityEvent<string> { }
 
         [SerializeField] string m_Text = "";
-        public int characterLimit;
-        public SubmitEvent onEndEdit = new SubmitEvent();
         public OnChangeEvent onValueChanged = new OnChangeEvent();
 
         public string text
@@ -280,19 +273,17 @@ namespace UnityEngine.UI
             set
             {
                 var v = value ?? "";
-                if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit);
                 if (m_Text == v) return;
                 m_Text = v;
                 onValueChanged.Invoke(v);
             }
         }
 
-        /// <summary>A user's typing: the text changes, then editing ends.</summary>
+        /// <summary>A user's typing: the field is selected and its text changes.</summary>
         public void Type(string value)
         {
             Select();
             text = value;
-            onEndEdit.Invoke(m_Text);
         }
     }
 

@@ -93,25 +93,6 @@ namespace UnityEngine
     }
 
     [Serializable]
-    public struct Vector4 : IEquatable<Vector4>, IFormattable
-    {
-        public float x, y, z, w;
-
-        public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
-
-        public bool Equals(Vector4 o) => x == o.x && y == o.y && z == o.z && w == o.w;
-        public override bool Equals(object o) => o is Vector4 v && Equals(v);
-        public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1);
-        public override string ToString() => ToString(null, null);
-        public string ToString(string format, IFormatProvider provider)
-        {
-            if (string.IsNullOrEmpty(format)) format = "F1";
-            provider ??= CultureInfo.InvariantCulture;
-            return "(" + x.ToString(format, provider) + ", " + y.ToString(format, provider) + ", " + z.ToString(format, provider) + ", " + w.ToString(format, provider) + ")";
-        }
-    }
-
-    [Serializable]
     public struct Quaternion : IEquatable<Quaternion>, IFormattable
     {
         public float x, y, z, w;
@@ -311,11 +292,10 @@ namespace UnityEngine
         public static Color LerpUnclamped(Color a, Color b, float t) => new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
 
         public static Color operator *(Color a, float f) => new Color(a.r * f, a.g * f, a.b * f, a.a * f);
-        public static implicit operator Vector4(Color c) => new Vector4(c.r, c.g, c.b, c.a);
 
         public bool Equals(Color o) => r == o.r && g == o.g && b == o.b && a == o.a;
         public override bool Equals(object o) => o is Color c && Equals(c);
-        public override int GetHashCode() => ((Vector4)this).GetHashCode();
+        public override int GetHashCode() => HashCode.Combine(r, g, b, a);
         public override string ToString() => ToString(null, null);
         public string ToString(string format, IFormatProvider provider)
         {
@@ -360,11 +340,9 @@ namespace UnityEngine
             get => new Vector2(m_XMin + m_Width / 2f, m_YMin + m_Height / 2f);
         }
         public Vector2 min { get => new Vector2(xMin, yMin); }
-        public Vector2 max { get => new Vector2(xMax, yMax); }
+        public Vector2 max { get => new Vector2(m_XMin + m_Width, m_YMin + m_Height); }
         public float xMin { get => m_XMin; }
         public float yMin { get => m_YMin; }
-        public float xMax { get => m_Width + m_XMin; }
-        public float yMax { get => m_Height + m_YMin; }
 
         public bool Equals(Rect o) => m_XMin == o.m_XMin && m_YMin == o.m_YMin && m_Width == o.m_Width && m_Height == o.m_Height;
         public override bool Equals(object o) => o is Rect r && Equals(r);
@@ -473,18 +451,18 @@ namespace UnityEngine
         public int AddKey(float time, float value)
         {
             int i = Insert(new Keyframe(time, value));
-            if (i >= 0) SmoothTangents(i, 0f);
+            if (i >= 0) SmoothTangents(i);
             return i;
         }
 
-        public void SmoothTangents(int index, float weight)
+        void SmoothTangents(int index)
         {
             if (m_Keys.Count < 2 || index < 0 || index >= m_Keys.Count) return;
             Keyframe k = m_Keys[index];
             float m;
             if (index == 0) m = Slope(k, m_Keys[1]);
             else if (index == m_Keys.Count - 1) m = Slope(m_Keys[index - 1], k);
-            else m = (1f + weight) * 0.5f * Slope(m_Keys[index - 1], k) + (1f - weight) * 0.5f * Slope(k, m_Keys[index + 1]);
+            else m = 0.5f * (Slope(m_Keys[index - 1], k) + Slope(k, m_Keys[index + 1]));
             k.inTangent = m; k.outTangent = m;
             m_Keys[index] = k;
         }
