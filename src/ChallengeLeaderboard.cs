@@ -162,9 +162,7 @@ public class ChallengeLeaderboard : MonoBehaviour
             }
 
             _rankItemsList[i].SetRank(i + 1);
-            // The date is written as month/day/year with no zero padding. For example, 3 July 2024
-            // shows as "7/3/2024".
-            _rankItemsList[i].SetDate(_topEightScoresList[i].date.Month + "/" + _topEightScoresList[i].date.Day + "/" + _topEightScoresList[i].date.Year);
+            _rankItemsList[i].SetDate(ShortDate(_topEightScoresList[i].date));
             string distToPin = (_topEightScoresList[i].distanceToPin <= 0) ? string.Empty : string.Format("{0:F0} {1}", UnitsConverter.Instance.GetDistance(_topEightScoresList[i].distanceToPin), UnitsConverter.CurrentDistanceUnitsShort);
             _rankItemsList[i].SetDistance(distToPin);
 
@@ -208,14 +206,22 @@ public class ChallengeLeaderboard : MonoBehaviour
             }
 
             _rankItemsList[i].SetRank(i + 1);
-            DateTime date = DateTime.Parse(topScores[i].Date);
-            _rankItemsList[i].SetDate(date.Month + "/" + date.Day + "/" + date.Year);
-            _rankItemsList[i].SetPoints(CGameScoreCard.GetFormattedScoreWithUnits(topScores[i].Score, pointsType));
-            _rankItemsList[i].gameObject.SetActive(true);
             // Topscore dates are stored as strings and must be parseable by DateTime.Parse, or
             // this throws.
-            _rankItemsList[i].HighlightAsBest(IsCurrentPlayerBestShot(topScores[i].Score, _bestScore, _bestShotDate, DateTime.Parse(topScores[i].Date)));
+            DateTime date = DateTime.Parse(topScores[i].Date);
+            _rankItemsList[i].SetDate(ShortDate(date));
+            _rankItemsList[i].SetPoints(CGameScoreCard.GetFormattedScoreWithUnits(topScores[i].Score, pointsType));
+            _rankItemsList[i].gameObject.SetActive(true);
+            _rankItemsList[i].HighlightAsBest(IsCurrentPlayerBestShot(topScores[i].Score, _bestScore, _bestShotDate, date));
         }
+    }
+
+    /// <summary>
+    /// The date as month/day/year with no zero padding. For example, 3 July 2024 shows as "7/3/2024".
+    /// </summary>
+    private static string ShortDate(DateTime date)
+    {
+        return date.Month + "/" + date.Day + "/" + date.Year;
     }
 
     private bool IsCurrentPlayerBestShot(float score, float bestScore, DateTime currentDate, DateTime date)
