@@ -218,9 +218,8 @@ public class BagMappingGameData
     }
 
     /// <summary>
-    /// Every point is calculated before the gaps, because a point reads its own averages for the
-    /// gap without calculating them. Next gaps run in order, so each previous gap copies a value
-    /// already set.
+    /// Every point is calculated before the sort, which reads their averages. Next gaps run in
+    /// order, so each previous gap copies a value already set.
     /// </summary>
     private IList<BagMappingPointSetup> GetSortedPoints(bool isTotal)
     {

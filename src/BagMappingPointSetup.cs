@@ -503,10 +503,12 @@ public class BagMappingPointSetup
 
     /// <summary>
     /// Gap is the absolute distance difference to the neighbour club. For example, averages of 150
-    /// and 138 give 12. The neighbour is calculated first so its averages are not stale.
+    /// and 138 give 12. This club and the neighbour are calculated first so their averages are not
+    /// stale, and a later getter does not calculate again and clear the gap.
     /// </summary>
     public void CalculateNextPointGAPValues(BagMappingPointSetup nextPointSetup)
     {
+        CheckCalculated();
         _hasNextPoint = nextPointSetup != null;
         if (_hasNextPoint)
         {
@@ -531,6 +533,7 @@ public class BagMappingPointSetup
     /// </summary>
     public void SetPrevPointGapValues(BagMappingPointSetup prevPointSetup)
     {
+        CheckCalculated();
         _hasPrevPoint = prevPointSetup != null;
         if (_hasPrevPoint)
         {
@@ -639,13 +642,13 @@ public class BagMappingPointSetup
 
     private void ResetLocalValues()
     {
-        // The longest and shortest shot values are not cleared here; CalculateAvgValues resets
-        // them only when there are shots.
+        _longestShotCarry = _longestShotTotal = _shortestShotCarry = _shortestShotTotal = 0;
         _avgCarry = _avgTotal = _avgRoll = _totalFarthestDistance = _carryFarthestDistance = _avgOffline = _totalEllipseAYards = _totalEllipseBYards = _carryEllipseAYards = _carryEllipseBYards = _totalEllipseAngle = _carryEllipseAngle = _avgSideSpin = _avgSideAngle = 0;
         _totalFarthestShotIndex1 = _totalFarthestShotIndex2 = _carryFarthestShotIndex1 = _carryFarthestShotIndex2 = 0;
         _tendencyString = string.Empty;
         _totalCenterPoint = _carryCenterPoint = _totalEllipseCenterPoint = _carryEllipseCenterPoint = Vector2.zero;
         _gapCarryPrevPoint = _gapTotalPrevPoint = _gapCarryNextPoint = _gapTotalNextPoint = 0;
+        _avgTrajectory = new TFlightTrajectory(new List<TFlightPoint>(), new List<TFlightPoint>());
     }
 
     private void CalculateAvgValues()
@@ -797,7 +800,7 @@ public class BagMappingPointSetup
     // search farthest point from ellipse, to get the minimum ellipseB value
     private float SearchMaxEllipseB(Vector2 ellipseCenterPoint, float ellipseA, float angle, bool isTotal)
     {
-        float maxDistance = float.MinValue;
+        float maxDistance = 0;
         for (int i = 0; i < _shots.Count; i++)
         {
             // The two shots that define the major axis lie on the ellipse by construction, so they

@@ -46,7 +46,7 @@ public class BagMappingResultsView : MonoBehaviour
     private int _currentPage = 1;
     private IBagMappingGameType _controller;
     private BagMappingGameData _gameData;
-    private BagMappingGameData GameData => _controller != null ? _controller.GameData : _gameData;
+    private BagMappingGameData GameData => _controller != null && _controller.GameData != null ? _controller.GameData : _gameData;
     /// <summary>
     /// With no controller the data is treated as a finished session, so the overview pages count
     /// towards the total.
@@ -129,6 +129,12 @@ public class BagMappingResultsView : MonoBehaviour
         _individualView.Deinit();
         _sideFinalOverview.Deinit();
         _topFinalOverview.Deinit();
+
+        // The toggles' listener is already gone, so the data is set back to carry here.
+        if (GameData != null)
+        {
+            GameData.IsTotalSelected = false;
+        }
     }
 
     public void ResetPageNumber()
@@ -343,6 +349,10 @@ public class BagMappingResultsView : MonoBehaviour
     {
         var stepsCount = GameData.Points.Count + 4;
 
+        // Blocks input so the user cannot start another export or change pages while they are
+        // being captured.
+        _blockPanel.SetActive(true);
+
         var exportController = new BmPdfExportController();
         yield return StartCoroutine(exportController.ExportGameData(GameData));
 
@@ -356,9 +366,6 @@ public class BagMappingResultsView : MonoBehaviour
             UpdateView();
             yield return _waitOneSecond;
         }
-
-        // Blocks input so the user cannot change pages while they are being captured.
-        _blockPanel.SetActive(true);
 
         Texture2D screenshot = null;
 

@@ -75,6 +75,11 @@ public class BagMappingSideFinalResultsView : MonoBehaviour
             return;
         }
 
+        if (_gameData != null)
+        {
+            _gameData.OnIsTotalChanged -= OnIsTotalChanged;
+        }
+
         _gameData = gameData;
         _gameData.OnIsTotalChanged += OnIsTotalChanged;
         UpdateView();

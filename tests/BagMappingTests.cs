@@ -143,6 +143,7 @@ public class BagMappingTests : TestHost
         Run("click _nextPointButton", "click _nextPointButton");
         Assert.Equal("PAGE 5 OF 5", ScreenLine("_pointNumberLabel"));
         Assert.Equal("12.0", ScreenLine("_gapToPrevClubValue"));
+        Run("click _prevPointButton", "click _prevPointButton", "click _prevPointButton", "click _totalToggle");
 
         Run("call BagMappingResultsView(Clone) BagMappingResultsView.OnCloseButtonClicked");
         Assert.Equal("REPEAT BAG MAPPING", ScreenLine("_repeatGameButton/Child1"));
@@ -150,6 +151,8 @@ public class BagMappingTests : TestHost
         Assert.Equal("CLUB 1 OF 3: 7I", ScreenLine("_pointInfoLine"));
         Assert.Null(ScreenLine("_pointNumberLabel"));
         Play(new float[] { 150, 151, 149 }, new float[] { 138, 137, 139 }, new float[] { 124, 123, 125 });
+        // The view hidden with total chosen reopens on carry, charts and toggles alike.
+        Assert.Equal("AVG CARRY DISTANCE", ScreenLine("_sideFinalOverview/_graphHeaderLabel"));
 
         // A new game reopens the setup with the setup saved at the end of the game.
         Run("call BagMappingResultsView(Clone) BagMappingResultsView.OnCloseButtonClicked", "click _newGameButton");
@@ -158,6 +161,36 @@ public class BagMappingTests : TestHost
         Assert.Equal("9I", ScreenLine("_clubsPopups2/_clubName"));
         Run("call GameManager CGameManager.RequestExitGame GameExitPanel", "click _exitButton", "wait 1");
         Assert.Equal(LoadLvls.MainMenuLevelName, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+    }
+
+    static BagMappingPointSetup Club(string name, float carry)
+    {
+        var club = new BagMappingPointSetup(name);
+        club.AddShot(new BagMappingShotData(new TFlightData { carry = carry, roll = 8, maxHeight = 25, travelTime = 1 }, new Vector2(0, carry + 8), new Vector2(0, carry)));
+        return club;
+    }
+
+    [Fact]
+    public void AClubsGapAndAverageFlightFollowTheShotsItHoldsWhenRead()
+    {
+        var seven = Club("7I", 150);
+        seven.CalculateNextPointGAPValues(Club("8I", 138));
+        Assert.Equal(12, seven.GAPCarryNextPoint);
+        Assert.NotEmpty(seven.AvgCarryTrajectory);
+        seven.RemoveShotAt(0);
+        Assert.Empty(seven.AvgCarryTrajectory);
+        Assert.Empty(new BagMappingPointSetup("9I").AvgTotalTrajectory);
+    }
+
+    [Fact]
+    public void ResultsViewShowsTheDataItWasGivenWhileTheGameHasNone()
+    {
+        StartGame(CGameManager.GAME_RULES_TYPE.BagMapping);
+        var view = BagMappingResultsView.Create();
+        view.Init(Game);
+        view.Init(new BagMappingGameData(new System.Collections.Generic.List<BagMappingPointSetup> { Club("7I", 150), Club("8I", 138) }, 12, 2, DateTime.Now));
+        view.Show(true);
+        Assert.Equal("(8I - 7I)", ScreenLine("_sideFinalOverview/_closestGapClubs"));
     }
 
     [Fact]
