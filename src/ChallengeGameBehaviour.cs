@@ -254,7 +254,7 @@ public abstract class ChallengeGameBehaviour : BaseGameBehaviour
                 SetGameOver();
                 return true;
             }
-            else
+            else if (!isReplay)
             {
                 // One player's turn each round.
                 ResetPlayerTurns();
@@ -311,16 +311,16 @@ public abstract class ChallengeGameBehaviour : BaseGameBehaviour
                             "EXIT",
                             () =>
         {
-            _gameExitPanel.gameObject.SetActive(false);
+            _gameExitPanel.Hide();
             IsNewGame = true;
         },
         () =>
         {
-            _gameExitPanel.gameObject.SetActive(false);
+            _gameExitPanel.Hide();
             IsPlayAgain = true;
         }, () =>
         {
-            _gameExitPanel.gameObject.SetActive(false);
+            _gameExitPanel.Hide();
             ShutDownRequest();
         });
     }

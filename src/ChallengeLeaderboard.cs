@@ -471,8 +471,8 @@ public class ChallengeLeaderboard : MonoBehaviour
         {
             // No shot is marked for POINTS games or while the game is still running. Otherwise the
             // shots whose score exactly equals _bestScore are marked, which can be more than one.
-            if (CGameScoreCard.instance.pointsType == CGameScoreCard.POINTS_TYPE.POINTS || !_scoreList[i].Equals(_bestScore) ||
-                (CGameManager.instance != null && !CGameManager.instance.IsGameOver))
+            if (CGameScoreCard.instance.pointsType == CGameScoreCard.POINTS_TYPE.POINTS ||
+                (CGameManager.instance != null && !CGameManager.instance.IsGameOver) || !_scoreList[i].Equals(_bestScore))
             {  
                 _shotItemsList[i].MarkBestShot(false);
             }
@@ -501,9 +501,9 @@ public class ChallengeLeaderboard : MonoBehaviour
 
     private void OnCloseBtnClickedHandler()
     {
-        // With no game manager, or once the game is over, closing asks to exit the game. Otherwise
+        // Once the game is over, closing asks to exit the game. Otherwise, or with no game manager,
         // it only hides the screen.
-        if (CGameManager.instance == null || CGameManager.instance.IsGameOver)
+        if (CGameManager.instance != null && CGameManager.instance.IsGameOver)
         {
             CGameManager.instance.RequestExitGame(CGameManager.instance.UiHolder.GameExitPanel);
             return;

@@ -60,9 +60,9 @@ public class DogTargetHelper : MonoBehaviour
         float testY4 = (shootX - mainCenterX + Mathf.Cos(Mathf.Deg2Rad * Angle) * Width / 2f) * Mathf.Tan(Mathf.Deg2Rad * (90 - Angle)) + Distance + FirstBoneLenght + Mathf.Sin(Mathf.Deg2Rad * Angle) * Width / 2f;
 
         // Abs(Angle)/Angle is the sign of the bend, so it flips the side tests for left bends. At
-        // Angle 0 it evaluates to NaN, so that clause is always false and only the circles and the
-        // straight strip can match.
-        if(testX <= testX2 || testX1 <= testX2 || (shootY *Mathf.Abs(Angle)/Angle > testY3 * Mathf.Abs(Angle) / Angle && shootY * Mathf.Abs(Angle) / Angle < testY4 * Mathf.Abs(Angle) / Angle && shootY < testY1 && shootY > testY2) || (shootX > mainCenterX - Width / 2f && shootX < mainCenterX+Width/2f && shootY > Distance && shootY < testY2))
+        // Angle 0 it evaluates to NaN, so that clause is always false, and the straight strip runs
+        // on through the second leg to the end circle instead.
+        if(testX <= testX2 || testX1 <= testX2 || (shootY *Mathf.Abs(Angle)/Angle > testY3 * Mathf.Abs(Angle) / Angle && shootY * Mathf.Abs(Angle) / Angle < testY4 * Mathf.Abs(Angle) / Angle && shootY < testY1 && shootY > testY2) || (shootX > mainCenterX - Width / 2f && shootX < mainCenterX+Width/2f && shootY > Distance && shootY < (Angle == 0f ? testY1 : testY2)))
         {
             IsfullySolver = true;
         }

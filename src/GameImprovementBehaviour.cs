@@ -290,15 +290,15 @@ public abstract class GameImprovementBehaviour : BaseGameBehaviour, IGameImprove
     {
         _gameExitPanel.Show(NewGameButtonName, RestartGameButtonName, "EXIT", () =>
         {
-            _gameExitPanel.gameObject.SetActive(false);
+            _gameExitPanel.Hide();
             NewGame();
         }, () =>
         {
-            _gameExitPanel.gameObject.SetActive(false);
+            _gameExitPanel.Hide();
             RepeatGame();
         }, () =>
         {
-            _gameExitPanel.gameObject.SetActive(false);
+            _gameExitPanel.Hide();
             ExitGame();
         });
     }

@@ -453,7 +453,7 @@ public class WedgeMatrixGameType : GameImprovementBehaviour, IWedgeMatrixGameTyp
 
     protected override void RepeatGame() {
 	    // Repeat needs a finished setup; without setup data there is nothing to rebuild.
-	    if (_setupView == null || GameData.Points == null) {
+	    if (_setupView == null || PointSetups == null) {
 		    return;
 	    }
 

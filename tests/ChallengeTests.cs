@@ -113,6 +113,15 @@ public class ChallengeTests : TestHost
         Assert.Equal(new[] { "60 PTS", "50 PTS" }, Lines(Results + "_rankItemMaster(Clone)/_pinDistanceTxt").Skip(1));
     }
 
+    [Fact]
+    public void AReplayByTheRoundsLastPlayerKeepsHisTurn()
+    {
+        Play(CGameManager.GAME_RULES_TYPE.Bullseye, "_playersDropdown 1", "_roundsDropdown 1", "_yardsToPinDropdown \"75 YD\"");
+        foreach (var carry in new[] { 75, 62, 40 }) Run("shot carry=" + carry + " roll=0 offline=0", "wait 7");
+        Run("call NumericDisplays NumericDisplays.ReplayShot", "wait 7");
+        Assert.Equal("PLAYER2 ROUND 2 OF 2", ScreenLine("RoundsAndTurns(Clone)/_playerNameTxt") + " " + ScreenLine("_roundTxt"));
+    }
+
     [Theory]
     [InlineData(CGameManager.GAME_RULES_TYPE.LongDrive, "_difficultyDropdown 0", "PLAYER2", "250 YD|223 YD|OB")]
     [InlineData(CGameManager.GAME_RULES_TYPE.ClosestToPin, "_yardsToPinDropdown \"225 YD\"", "PLAYER1", "6' 0\"|80' 9\"|195' 0\"")]

@@ -129,6 +129,9 @@ public class WedgeMatrixTests : TestHost
         Assert.Null(ScreenLine("_clubs0"));
         Assert.Equal("3", ScreenLine("_shotsPerPointPopup"));
         Assert.Equal("3", ScreenLine("_bestShotsSelectedPopup"));
+        // Before the new setup is applied there is nothing to repeat: the setup stays.
+        Run("call GameManager CGameManager.RequestExitGame GameExitPanel", "click _repeatGameButton", "wait 1");
+        Assert.Equal("3", ScreenLine("_shotsPerPointPopup"));
         Run("call GameManager CGameManager.RequestExitGame GameExitPanel", "click _exitButton", "wait 1");
         Assert.Equal(LoadLvls.MainMenuLevelName, SceneManager.GetActiveScene().name);
     }
