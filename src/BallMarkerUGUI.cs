@@ -19,7 +19,7 @@ public class BallMarkerUGUI : MonoBehaviour {
     private Camera _mainCamera;
     private Transform _ballTransform;
 
-    private void Start() {
+    private void Awake() {
         _cachedTrans = transform;
         _guiCamera = GameObject.FindGameObjectWithTag("CameraUI").GetComponent<Camera>();
         _mainCamera = Camera.main;

@@ -39,6 +39,7 @@ public class CameraFairwayDetect : MonoBehaviour
             // pure black means miss.
             image.ReadPixels(new Rect((int)(Screen.width * 0.5f) - 1, (int)(Screen.height * 0.5f) - 1, 2, 2), 0, 0);
             var hitColor = image.GetPixel(0, 0);
+            Destroy(image);
             _wasDetected = !hitColor.Equals(Color.black);
             _grab = false;
             _done = true;

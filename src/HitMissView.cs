@@ -10,6 +10,7 @@ public class HitMissView : MonoBehaviour
     {
         _cGroup.alpha = 1;
         _animator.Play("Hit");
+        StopAllCoroutines();
         StartCoroutine(HideInTime());
     }
 
@@ -17,6 +18,7 @@ public class HitMissView : MonoBehaviour
     {
         _cGroup.alpha = 1;
         _animator.Play("Miss");
+        StopAllCoroutines();
         StartCoroutine(HideInTime());
     }
 
@@ -26,8 +28,8 @@ public class HitMissView : MonoBehaviour
     }
 
     /// <summary>
-    /// Each Show starts its own timer; an earlier timer can hide a newer result before its 5
-    /// seconds pass.
+    /// Each Show stops the earlier timer and starts its own, so a result stays up its full 5
+    /// seconds.
     /// </summary>
     private IEnumerator HideInTime()
     {

@@ -181,8 +181,8 @@ public class LongDriveGameType : ChallengeGameBehaviour
             float score = Mathf.RoundToInt(carry) + Mathf.RoundToInt(roll);
 
             // The scoring area is the playable width of the fairway, centred on the pin. 
-            if ((currentBall.gameObject.transform.position.x < pin.transform.position.x + fieldWidthYards * (UnitsConverter.Instance.IsMetricsEnabled ? 1f : 0.9144f) / 2f)
-                && (currentBall.gameObject.transform.position.x > pin.transform.position.x - fieldWidthYards * (UnitsConverter.Instance.IsMetricsEnabled ? 1f : 0.9144f) / 2f))
+            if ((currentBall.gameObject.transform.position.x < pin.transform.position.x + fieldWidthYards * 0.9144f / 2f)
+                && (currentBall.gameObject.transform.position.x > pin.transform.position.x - fieldWidthYards * 0.9144f / 2f))
             {
                 // Landed in bounds and scored.
                 scoreCard.AddTrackSheetScore(iCurrentRound - 1, iPlayerTurn - 1, score);

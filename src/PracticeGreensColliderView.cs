@@ -50,7 +50,7 @@ public class PracticeGreensColliderView : MonoBehaviour
 	private void OnTriggerExit(Collider other)
 	{
 		Debug.Log("OnTriggerExit ball");
-		if (other.gameObject.name == "Prop_Ball::Old" || other.gameObject.name == "Prop_Ball::New")
+		if (other.gameObject.name == "Prop_Ball::Old" || other.gameObject.name == "Prop_Ball::New" || other.gameObject.name == "Prop_Ball::Replay")
 		{
 			IsBallInside = false;
 		}
