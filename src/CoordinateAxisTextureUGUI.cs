@@ -129,8 +129,8 @@ public class CoordinateAxisTextureUGUI : MonoBehaviour
 
         for (int distanceIndex = 0; distanceIndex < _axisDistances.Length; ++distanceIndex)
         {
-            // radiusStep goes 0..1 across the arcs; with a single distance this is 0/0.
-            DrawCircle(_axisDistances[distanceIndex], (float)distanceIndex / (_axisDistances.Length - 1));
+            // radiusStep goes 0..1 across the arcs; a single distance takes 0.
+            DrawCircle(_axisDistances[distanceIndex], _axisDistances.Length > 1 ? (float)distanceIndex / (_axisDistances.Length - 1) : 0f);
         }
     }
 
@@ -212,13 +212,13 @@ public class CoordinateAxisTextureUGUI : MonoBehaviour
 
     private void SetPixel(int x, int y, Color color)
     {
-        if (x < 0 || y < 0 || x > _sizeX || y > _sizeY)
+        if (x < 0 || y < 0 || x >= _sizeX || y >= _sizeY)
         {
             return;
         }
 
         int index = x + (y * _sizeX);
-        if (index > 0 && index < _generatedColors.Length - 1)
+        if (index >= 0 && index < _generatedColors.Length)
         {
             var oldColor = _generatedColors[index];
             // Keeps the more opaque colour so overlapping arcs and passes don't fade each other.

@@ -208,13 +208,15 @@ public class RegistrationScreen2 : MonoBehaviour
         _currentCountryValue = Country.options[currentValue].text.Replace("\r", string.Empty);
         Debug.Log(Country.options[Country.value].text);
 
-        if (Country.options[Country.value].text.Equals("United States"))
+        if (_currentCountryValue.Equals("United States"))
         {
             ZipTextError.gameObject.SetActive(true);
             ZipCaptionError.gameObject.SetActive(true);
             StateTextError.gameObject.SetActive(true);
-            // Shows the currently selected state text in the state field label.
+            // Shows the currently selected state text in the state field label, and caches it
+            // again after a non-US country cleared it.
             StateTextError.text = State.options[State.value].text;
+            StateValueChange(State.value);
             StateCaptionError.gameObject.SetActive(true);
             Zip.enabled = true;
             Zip.interactable = true;

@@ -23,6 +23,14 @@ public class SelectedShotsView : MonoBehaviour
     }
 
     /// <summary>
+    /// Deactivation stops UpdateView mid-wait, so the parent layout is turned back on here.
+    /// </summary>
+    private void OnDisable()
+    {
+        transform.parent.GetComponent<VerticalLayoutGroup>().enabled = true;
+    }
+
+    /// <summary>
     /// Turns the parent layout off for 0.1 s and back on so it rebuilds after this object is
     /// activated.
     /// </summary>

@@ -161,9 +161,11 @@ public class SessionHistoryView : MonoBehaviour
                 }, 
                 (Exception exception) =>
                 {
-                    // The flag is not cleared on failure, so the loader stays up and the coroutine
-                    // keeps waiting.
+                    // On failure the table shows no sessions, so the coroutine ends and hides the
+                    // loader.
                     AppLog.LogException(exception, true);
+                    _historyActivities = new List<HistoryActivityData>();
+                    _asyncOpInProgress = false;
                 });
 
             // Started after the request; if the callback ran synchronously the flag is already

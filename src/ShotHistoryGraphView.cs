@@ -199,7 +199,7 @@ public class ShotHistoryGraphView : MonoBehaviour, IShotHistoryGraphView
         // Shifts forward distance by half the width before x and y are swapped and y negated,
         // turning downrange and sideways values into the image's axes.
         center -= new Vector2(0f, _ellipseImage.Width * 0.5f);
-        center = new Vector2(UnitsConverter.Instance.GetDistance(center.y), -1f * UnitsConverter.Instance.GetDistance(center.x));
+        center = new Vector2(center.y, -1f * center.x);
 
         float xRadius = (showTotal ? UnitsConverter.Instance.GetDistance(dispData.EllipseTotalAYards) : UnitsConverter.Instance.GetDistance(dispData.EllipseCarryAYards)) * scaleFactor;
         float yRadius = (showTotal ? UnitsConverter.Instance.GetDistance(dispData.EllipseTotalBYards) : UnitsConverter.Instance.GetDistance(dispData.EllipseCarryBYards)) * scaleFactor;

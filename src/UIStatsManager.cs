@@ -295,11 +295,11 @@ public class UIStatsManager : MonoBehaviour
     {
         DateTime startDate;
 
-        // Slider 0 is the weeks view even though this branch computes the month span.
-        if (_sliderStatsView.value == 0) //monthes
-            startDate = GetStartDateMonths();
-        else //weeks
+        // Slider 0 is the weeks view, as in OpenStats.
+        if (_sliderStatsView.value == 0) //weeks
             startDate = GetStartDateWeeks();
+        else //monthes
+            startDate = GetStartDateMonths();
 
         TimeSpan spanDate = new TimeSpan();
         spanDate = DateTime.Today - startDate;

@@ -56,6 +56,26 @@ public class HistoryTests : TestHost
     }
 
     [Fact]
+    public void DispersionEllipseKeepsItsPlaceOnTheGraphInMetres()
+    {
+        StartGame(GameType.Practice);
+        Run("call ClubPopUpManager ClubPopUpManager.SetClub 7I");
+        foreach (var shot in new[] { "carry=150 roll=8 offline=-3", "carry=140 roll=6 offline=4", "carry=145 roll=7 offline=1" }) Run("shot " + shot, "wait 8");
+        Run("call ShotHistory SlideInAndOutPanel.Show", "call ShotHistory ShotHistoryView.ShowIngameHistory", "wait 0.1", "set _showDispersionToggle true",
+            "click Club_7I_Full/_avgRowView/_selectButton", "set _tableTabToggle false");
+        var image = Host.Find("_ellipseImage").GetComponent<EllipseImage>();
+        Func<Vector2> center = () => ((System.Collections.Generic.List<EllipseData>)typeof(EllipseImage)
+            .GetField("_ellipses", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(image))[0].Center;
+        // From the tee (half the width back), the centre lies a metre figure of the yards away.
+        var yards = center() + new Vector2(image.Width / 2f, 0f);
+        UnitsConverter.Instance.SetMetricsEnabled(true);
+        Run("set _tableTabToggle true", "set _tableTabToggle false");
+        var metres = center() + new Vector2(image.Width / 2f, 0f);
+        Assert.Equal(yards.x * 0.9144f, metres.x, 3);
+        Assert.Equal(yards.y * 0.9144f, metres.y, 3);
+    }
+
+    [Fact]
     public void RowIconsOpenEachGamesResults()
     {
         StartToMainMenu();
