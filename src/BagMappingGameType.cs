@@ -483,7 +483,7 @@ public class BagMappingGameType : GameImprovementBehaviour, IBagMappingGameType
     /// </summary>
     protected override void RepeatGame()
     {
-        if (_bagMappingSetupView == null || GameData.Points == null)
+        if (_bagMappingSetupView == null || PointSetups == null)
         {
             return;
         }

@@ -215,13 +215,12 @@ public class BagMappingSetupView : MonoBehaviour
                 _clubsPopups[i].SetInteractable(true);
             }
 
-            // The club count chooses the number option; a value not in a list throws.
-            int IndexOf(List<string> items, int item) => items.Contains(item.ToString()) ? items.IndexOf(item.ToString()) : throw new ArgumentException("Not an option: " + item);
-            _numberOfPointsPopup.value = IndexOf(NumberOfPointsItems, clubNames.Count);
-            _shotsPerPointPopup.value = IndexOf(ShotsPerTargetItems, shotsPerTarget);
-            _bestShotsSelectedPopup.value = IndexOf(BestShotsSelectedItems, bestShotsSelected);
-            _intendedGapPopup.value = IndexOf(IntendedGapItems, intendedGap);
-            _gapTolerancePopup.value = IndexOf(GapToleranceItems, gapTolerance);
+            // The club count chooses the number option; a value not in a list gives IndexOf of -1.
+            _numberOfPointsPopup.value = NumberOfPointsItems.IndexOf(clubNames.Count.ToString());
+            _shotsPerPointPopup.value = ShotsPerTargetItems.IndexOf(shotsPerTarget.ToString());
+            _bestShotsSelectedPopup.value = BestShotsSelectedItems.IndexOf(bestShotsSelected.ToString());
+            _intendedGapPopup.value = IntendedGapItems.IndexOf(intendedGap.ToString());
+            _gapTolerancePopup.value = GapToleranceItems.IndexOf(gapTolerance.ToString());
 
             _handnessSlider.value = isLefty ? 0 : 1;
         }

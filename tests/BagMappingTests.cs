@@ -159,6 +159,9 @@ public class BagMappingTests : TestHost
         Assert.Equal("3", ScreenLine("_numberOfPointsPopup"));
         Assert.Equal("3", ScreenLine("_shotsPerPointPopup"));
         Assert.Equal("9I", ScreenLine("_clubsPopups2/_clubName"));
+        // Before the new setup is applied there is nothing to repeat: the setup stays.
+        Run("call GameManager CGameManager.RequestExitGame GameExitPanel", "click _repeatGameButton", "wait 1");
+        Assert.Equal("3", ScreenLine("_shotsPerPointPopup"));
         Run("call GameManager CGameManager.RequestExitGame GameExitPanel", "click _exitButton", "wait 1");
         Assert.Equal(LoadLvls.MainMenuLevelName, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
     }
