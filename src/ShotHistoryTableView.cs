@@ -12,9 +12,9 @@ public class ShotHistoryTableView : MonoBehaviour, IShotHistoryTableView
     [SerializeField] private ShotHistoryClubView _clubViewPrefab;
 
     /// <summary>
-    /// Called after a shot has been deleted.
+    /// Called with the flight after a shot has been deleted.
     /// </summary>
-    public Action OnShotDeleted;
+    public Action<TFlightData> OnShotDeleted;
 
     private readonly List<ShotHistoryClubView> _clubViews = new List<ShotHistoryClubView>();
     private IShotHistoryGraphView _graphView;
@@ -72,6 +72,6 @@ public class ShotHistoryTableView : MonoBehaviour, IShotHistoryTableView
             SessionAndActivityManager.Instance.DeleteShot(flightData);
         }
 
-        OnShotDeleted?.Invoke();
+        OnShotDeleted?.Invoke(flightData);
     }
 }

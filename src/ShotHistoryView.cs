@@ -111,10 +111,11 @@ public class ShotHistoryView : MonoBehaviour, IShowable
 
 
     /// <summary>
-    /// Rebuilds and shows history
+    /// Rebuilds and shows history, without the deleted shot of a past session
     /// </summary>
-    private void RebuildHistory()
+    private void RebuildHistory(TFlightData deletedFlight)
     {
+        _historyActivityData?.ShotsData.Remove(deletedFlight);
         _graphView.ClearView();
         _tableView.ClearView();
         BuildHistory();

@@ -48,6 +48,8 @@ public class HistoryTests : TestHost
         Run("click _historyItems0");
         Assert.Equal("PRACTICE: " + session.StartTime.ToString("g").ToUpper(), ScreenLine("_historyHeaderLabel"));
         Assert.Equal("150", ScreenLine("Shot1/_carry"));
+        Run("click DeleteShot1", "wait 0.1");
+        Assert.Null(ScreenLine("Shot1/_carry"));
 
         LoginManager.LogOut();
         Run("call History SessionHistoryView.OnOpenView");
