@@ -69,7 +69,7 @@ public class ClubDataGraphView : MonoBehaviour {
         // Gives the height labels the same pixel scale, divided into 8 bands.
         int valCount = (int)(_leftGraphArea.rect.height / zoomCoeff) / 8;
 
-        FillLeftGraphAxises(xStep, valCount, zoomCoeff, metricToImperialCoeff);
+        FillLeftGraphAxises(xStep, valCount, zoomCoeff);
         StartCoroutine(DrawLeftGraph(flightData.maxHeight, flightData.travelTime, trajectory, maxHeightPoint, trajectory.Last(), zoomCoeff, zoomCoeff, metricToImperialCoeff));
 
         // valCount is reused here as the right graph's step size.
@@ -134,7 +134,7 @@ public class ClubDataGraphView : MonoBehaviour {
         return step;
     }
 
-    private void FillLeftGraphAxises(int xStep, int yStep, float zoomCoef, float unitsConvertCoeff) {
+    private void FillLeftGraphAxises(int xStep, int yStep, float zoomCoef) {
 
         // Height-axis copies from the previous shot are destroyed first so they do not pile up.
         foreach (var axis in _axises) {
@@ -146,7 +146,7 @@ public class ClubDataGraphView : MonoBehaviour {
         for (int i = 1; i < 8; i++) {
             var val = yStep * i;
             var axis = Instantiate(_xAxisLeftPrefab, _xAxisLeftPrefab.parent);
-            axis.anchoredPosition = new Vector2(_xAxisLeftPrefab.anchoredPosition.x, val * zoomCoef * unitsConvertCoeff);
+            axis.anchoredPosition = new Vector2(_xAxisLeftPrefab.anchoredPosition.x, val * zoomCoef);
             axis.GetChild(0).GetComponent<Text>().text = val.ToString();
             axis.gameObject.SetActive(true);
             _axises.Add(axis.gameObject);

@@ -10,6 +10,10 @@ public class ClubDataPanelAnimation : MonoBehaviour {
     private Coroutine _animCoroutine;
 
     public void StartAnimation(float delay = 0f) {
+        if (_animCoroutine != null) {
+            StopCoroutine(_animCoroutine);
+        }
+
         _animCoroutine = StartCoroutine(StartAnimationProcess(delay));
     }
 

@@ -349,7 +349,7 @@ public class ClubDataView : MonoBehaviour, IShowable
         var data = CFlightDataStorage.instance.GetMostRecentFlight();
         if (data == null)
         {
-            _animateFlightDataCoroutine = null;
+            _animateClubDataCoroutine = null;
             yield break;
         }
 

@@ -21,7 +21,7 @@ public class ClubSelectionButton : MonoBehaviour
             normalColor = new Color32(0, 196, 66, 116),
             highlightedColor = new Color32(128, 255, 0, 150),
             pressedColor = new Color32(0, 158, 53, 190),
-            disabledColor = new Color(200, 200, 200, 128)
+            disabledColor = new Color32(200, 200, 200, 128)
         };
 
     ColorBlock _blueColorBlock =
@@ -31,7 +31,7 @@ public class ClubSelectionButton : MonoBehaviour
             normalColor = new Color32(0, 92, 119, 155),
             highlightedColor = new Color32(0, 149, 193, 195),
             pressedColor = new Color32(0, 68, 66, 222),
-            disabledColor = new Color(200, 200, 200, 128)
+            disabledColor = new Color32(200, 200, 200, 128)
         };
         
 

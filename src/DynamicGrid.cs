@@ -5,7 +5,7 @@ using UnityEngine.UI;
 [RequireComponent(typeof(RectTransform))]
 public class DynamicGrid : MonoBehaviour
 {
-    public int col = 0;
+    public int col = 1;
     public int row = 0;
 
     private GridLayoutGroup _gridLayout;

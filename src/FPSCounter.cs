@@ -24,7 +24,7 @@ public class FPSCounter : MonoBehaviour
 
         // Sums instantaneous frame rates scaled by timeScale, so the result is an average of
         // rates; at timeScale 0 it reads 0.
-        accum += Time.timeScale / Time.deltaTime;
+        accum += Time.deltaTime > 0 ? Time.timeScale / Time.deltaTime : 0f;
         ++frames;
 
         // Reports every updateInterval seconds; frames of 0.02, 0.02 and 0.01 s average to about

@@ -14,10 +14,10 @@ public class MultiImageButton : Button
     {
         get
         {
-            if (_graphics == null)
+            if (_graphics == null || _graphics.Length == 0)
             {
-                // Without an assigned list, it takes every Graphic under the target graphic's
-                // parent, the parent included, and caches them.
+                // Without an assigned list (the inspector leaves it empty), it takes every Graphic
+                // under the target graphic's parent, the parent included, and caches them.
                 _graphics = targetGraphic.transform.parent.GetComponentsInChildren<Graphic>();
             }
             return _graphics;

@@ -21,6 +21,7 @@ public class NumericData : MonoBehaviour
     public bool fillAmountShouldFlip;
     private int fontStartSize;
     private float countTimer;
+    private Coroutine gaugeCoroutine;
     private UI_NeedleAnimator needle;
     private bool initialized;
     private float animationTime = 0.5f;
@@ -110,9 +111,12 @@ public class NumericData : MonoBehaviour
 
         if (dataAmount != null)
         {
-            // The font size set in the scene is captured here, before any CENTER shrink, and later
-            // used to undo it.
-            fontStartSize = dataAmount.fontSize;
+            // The font size set in the scene is captured on the first call, before any CENTER
+            // shrink, and later used to undo it.
+            if (!initialized)
+            {
+                fontStartSize = dataAmount.fontSize;
+            }
             if (canCenter)
             {
                 // CENTER is shown at size 50 and hides the degree label, matching
@@ -229,7 +233,13 @@ public class NumericData : MonoBehaviour
                 _valueArrowAnim.AnimateArrow(currentDataAmount, Color.white, centeredValue, canCenter);
             }
 
-            StartCoroutine(AnimateGauge(currentDataAmount, maxAmount, centeredValue, canCenter, textColor));
+            // A count-up still running is stopped, so that only the newest one writes the display.
+            if (gaugeCoroutine != null)
+            {
+                StopCoroutine(gaugeCoroutine);
+            }
+
+            gaugeCoroutine = StartCoroutine(AnimateGauge(currentDataAmount, maxAmount, centeredValue, canCenter, textColor));
         }
     }
 
@@ -253,8 +263,18 @@ public class NumericData : MonoBehaviour
                 }
                 else
                 {
-                    dataAmount.text = "0";
+                    dataAmount.text = 0.ToString() + specialChar;
+                    dataAmount.fontSize = fontStartSize;
+                    if (degreeLabel != null)
+                    {
+                        degreeLabel.gameObject.SetActive(true);
+                    }
                 }
+
+                UpdateBarGraph(currentDataAmount, maxAmount);
+                UpdateRollObject(currentDataAmount);
+                UpdateFilledSpriteAndNeedle(currentDataAmount, currentDataAmount, maxAmount);
+                yield return StartCoroutine(UpdateArrowSprite(currentDataAmount));
             }
             else
             {
@@ -283,6 +303,9 @@ public class NumericData : MonoBehaviour
                 // Sets the exact final value after the loop, since the last step may stop short of
                 // the target.
                 UpdateDisplayValue(currentDataAmount, currentDataAmount, canCenter, centeredValue);
+                UpdateBarGraph(currentDataAmount, maxAmount);
+                UpdateRollObject(currentDataAmount);
+                UpdateFilledSpriteAndNeedle(currentDataAmount, currentDataAmount, maxAmount);
                 yield return StartCoroutine(UpdateArrowSprite(currentDataAmount));
             }
         }
@@ -452,11 +475,14 @@ public class NumericData : MonoBehaviour
 
     public string GetTitle()
     {
-        return titleText.text;
+        return titleText != null ? titleText.text : string.Empty;
     }
 
     public void SetTitle(string val)
     {
-        titleText.text = val;
+        if (titleText != null)
+        {
+            titleText.text = val;
+        }
     }
 }

@@ -87,10 +87,13 @@ public class UIUnitLevelingView : MonoBehaviour
         if (Security.SecurityWrapperService.Instance.IsConnected)
             Security.SecurityWrapperService.Instance.SetAlignmentMode(enabled);
 
-        // Enabling twice without disabling starts a second timer and loses the handle to the
-        // first.
+        // Enabling again restarts the timer.
         if (enabled)
+        {
+            if (_alighmentModeAutoStopCoroutine != null)
+                StopCoroutine(_alighmentModeAutoStopCoroutine);
             _alighmentModeAutoStopCoroutine = StartCoroutine(AutoStopAlignmentMode(AutoStopAlignmentModeTimeout));
+        }
         else if (_alighmentModeAutoStopCoroutine != null)
         {
             StopCoroutine(_alighmentModeAutoStopCoroutine);

@@ -48,10 +48,13 @@ public class DisplaysTests : TestHost
             .Select(r => ScreenLine(r + "/dataAmount")));
         var arrow = (RectTransform)Host.Find("NumericDisplays/_offline/_valueArrowAnim/_arrowTransform").transform;
         Assert.Equal(0f, arrow.anchorMin.x);
+        Assert.Equal(150f / 350f, Find<Image>("NumericDisplays/_carry/filledSpriteR").fillAmount);
 
         Run("wait 4", "shot carry=140 roll=6 offline=4 totalSpeedMPH=110 side=-0.2", "wait 8");
         Assert.Equal("4", ScreenLine("NumericDisplays/_offline/dataAmount"));
         Assert.Equal(1f, arrow.anchorMin.x);
+        // This shot has no launch angle: its gauge shows zero as an at-once update would, not the last shot's 14.
+        Assert.Equal(0.05f, Find<Image>("_launchAngle/filledSpriteR").fillAmount);
         Run("shot carry=100 roll=5 offline=0.5 totalSpeedMPH=90", "wait 5");
         Assert.Equal("CENTER", ScreenLine("NumericDisplays/_offline/dataAmount"));
 
@@ -88,6 +91,23 @@ public class DisplaysTests : TestHost
         Assert.True(top.Last().x < 0f && top.Last().y > top.First().y);
         Assert.Equal(1f, Find<CanvasGroup>("_graphView/_leftGraphGroup2").alpha);
         Assert.Equal("30.0", ScreenLine("_graphView/_maxHeight"));
+        // Height grid lines share the curve's pixels per yard, taken here from the carry marker.
+        var pixelsPerYard = Find<RectTransform>("_graphView/_maxFlightPoint").anchoredPosition.x / (CFlightDataStorage.instance.GetMostRecentFlight().GetFlightData().Last().location.z * 1.09361f);
+        var line = Find<RectTransform>("_graphView/_xAxisLeftPrefab(Clone)");
+        Assert.Equal(int.Parse(line.GetChild(0).GetComponent<Text>().text) * pixelsPerYard, line.anchoredPosition.y, 0.1f);
+    }
+
+    [Fact]
+    public void GridAndMultiImageButtonLeftAtTheirDefaultsLayOutAndTintTheirChildren()
+    {
+        var grid = Host.Add<DynamicGrid>(Host.Root("Grid", rect: true));
+        foreach (var name in new[] { "Template", "A", "B", "C" }) Host.NewChild(grid.gameObject, name);
+        Assert.Equal(new Vector2(100f, 100f / 3), grid.GetComponent<GridLayoutGroup>().cellSize);
+
+        var icon = Host.NewChild(Host.Root("Button"), "Icon").AddComponent<Image>();
+        var button = Host.Add<MultiImageButton>(icon.transform.parent.gameObject);
+        button.interactable = false;
+        Assert.Equal(button.colors.disabledColor, icon.color);
     }
 
     [Fact]
