@@ -270,11 +270,6 @@ public class NumericData : MonoBehaviour
                         degreeLabel.gameObject.SetActive(true);
                     }
                 }
-
-                UpdateBarGraph(currentDataAmount, maxAmount);
-                UpdateRollObject(currentDataAmount);
-                UpdateFilledSpriteAndNeedle(currentDataAmount, currentDataAmount, maxAmount);
-                yield return StartCoroutine(UpdateArrowSprite(currentDataAmount));
             }
             else
             {
@@ -303,11 +298,13 @@ public class NumericData : MonoBehaviour
                 // Sets the exact final value after the loop, since the last step may stop short of
                 // the target.
                 UpdateDisplayValue(currentDataAmount, currentDataAmount, canCenter, centeredValue);
-                UpdateBarGraph(currentDataAmount, maxAmount);
-                UpdateRollObject(currentDataAmount);
-                UpdateFilledSpriteAndNeedle(currentDataAmount, currentDataAmount, maxAmount);
-                yield return StartCoroutine(UpdateArrowSprite(currentDataAmount));
             }
+
+            // Zero or counted up, the gauges end on the exact value.
+            UpdateBarGraph(currentDataAmount, maxAmount);
+            UpdateRollObject(currentDataAmount);
+            UpdateFilledSpriteAndNeedle(currentDataAmount, currentDataAmount, maxAmount);
+            yield return StartCoroutine(UpdateArrowSprite(currentDataAmount));
         }
     }
 
