@@ -21,8 +21,8 @@ public class BmPdfExportController : ExportController
     public void SaveFinalDocument()
     {
         var path = GenerateDocumentPath("BM", "pdf");
-        Service.SaveFinalDocument(path);
-        FinalizeExport(path);
+        if (Service.SaveFinalDocument(path) != string.Empty)
+            FinalizeExport(path);
     }
 
     /// <summary>

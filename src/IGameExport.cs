@@ -8,7 +8,8 @@ using UnityEngine;
 public interface IGameExport
 {
     /// <summary>
-    /// Merges the pages added so far into fullPath and removes the page files.
+    /// Merges the pages added so far into fullPath and removes the page files. Gives fullPath, or an
+    /// empty string when the merge fails and the page files are kept.
     /// </summary>
     string SaveFinalDocument(string fullPath);
 

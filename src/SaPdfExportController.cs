@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
@@ -65,8 +66,8 @@ public class SaPdfExportController : ExportController
 	public void SaveFinalDocument()
 	{
 		var path = GenerateDocumentPath("SA", "pdf");
-		Service.SaveFinalDocument(path);
-		FinalizeExport(path);
+		if (Service.SaveFinalDocument(path) != string.Empty)
+			FinalizeExport(path);
 	}
 
 	public IEnumerator ExportSAGame(SAGameData gameData, Texture2D[] images, Action finishAction)
@@ -316,8 +317,8 @@ public class SaPdfExportController : ExportController
 
 			var target = targets[i];
 
-			data.Add(string.Format(TARGET_DETAIL_STRING_KEY_TEMPLATE, templateIndex), string.Format(TARGET_DETAIL_STRING_TEMPLATE, i + 1, target.Distance, UnitsConverter.CurrentDistanceUnitsShort, target.ClubName));
-			data.Add(string.Format(TARGET_DISPERSION_TEMPLATE, i + 1),string.Format("DISPERSION: {0}", target.Dispersion.ToString("F1")));
+			data.Add(string.Format(TARGET_DETAIL_STRING_KEY_TEMPLATE, templateIndex), string.Format(TARGET_DETAIL_STRING_TEMPLATE, i + 1, Mathf.RoundToInt(UnitsConverter.Instance.GetDistance(target.Distance)).ToString(), UnitsConverter.CurrentDistanceUnitsShort, target.ClubName));
+			data.Add(string.Format(TARGET_DISPERSION_TEMPLATE, templateIndex),string.Format("DISPERSION: {0}", UnitsConverter.Instance.GetDistance(target.Dispersion).ToString("F1")));
 
 			data.Add(string.Format(BALL_SPEED_UNITS_TEMPLATE, templateIndex), UnitsConverter.CurrentSpeedUnits);
 			data.Add(string.Format(CLUB_SPEED_UNITS_TEMPLATE, templateIndex), UnitsConverter.CurrentSpeedUnits);
@@ -380,7 +381,7 @@ public class SaPdfExportController : ExportController
 				data.Add(string.Format(TABLE_CELL_TEMPLATE, templateIndex, j, 11), Mathf.RoundToInt(offset).ToString());
 				data.Add(string.Format(TABLE_CELL_TEMPLATE, templateIndex, j, 12), Mathf.RoundToInt(carry).ToString());
 				data.Add(string.Format(TABLE_CELL_TEMPLATE, templateIndex, j, 13), Mathf.RoundToInt(roll).ToString());
-				data.Add(string.Format(TABLE_CELL_TEMPLATE, templateIndex, j, 14), (Mathf.RoundToInt(shotFlightData.carry) + Mathf.RoundToInt(shotFlightData.roll)).ToString());
+				data.Add(string.Format(TABLE_CELL_TEMPLATE, templateIndex, j, 14), (Mathf.RoundToInt(carry) + Mathf.RoundToInt(roll)).ToString());
 
 				speedSum += Mathf.RoundToInt(speed);
 				clubSpeedSum += Mathf.RoundToInt(clubSpeed);
@@ -399,9 +400,9 @@ public class SaPdfExportController : ExportController
 				smashFactorSum += (shotFlightData.clubHeadSpeed3p == null ? shotFlightData.smashFactor : shotFlightData.totalSpeedMPH / shotFlightData.clubHeadSpeed3p.Value);
 			}
 
-			// The divisor is every shot of the target, including shots skipped above for lacking
-			// flight data.
-			int count = target.Shots.Count;
+			// The divisor is the shots summed above, so shots lacking flight data are left out; a
+			// target with none divides its zero sums by 1.
+			int count = Mathf.Max(1, target.Shots.Count(shot => shot.ShotFlightData != null));
 			// Integer division truncates. Speeds of 100, 101 and 101 sum to 302, and 302 / 3 gives
 			// 100.
 			speedSum /= count;

@@ -32,8 +32,8 @@ public class WmPdfExportController : ExportController
     public void SaveFinalDocument()
     {
         var path = GenerateDocumentPath("WM", "pdf");
-        Service.SaveFinalDocument(path);
-        FinalizeExport(path);
+        if (Service.SaveFinalDocument(path) != string.Empty)
+            FinalizeExport(path);
     }
 
     public IEnumerator ExportGameData(WedgeMatrixGameData gameData, bool isTotal)

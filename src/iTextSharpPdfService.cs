@@ -37,12 +37,13 @@ public class iTextSharpPdfService: IGameExport, IShotHistoryExport
 
     public string SaveFinalDocument(string fullPath)
     {
-        // The merge result is ignored, and temp files are deleted whether or not it succeeded, so
-        // a failed merge leaves no page files behind.
-        MergePDFs(_pathList, fullPath);
+        // A failed merge keeps the page files and gives an empty string; the page files are
+        // deleted only once they stand in the document.
+        if (!MergePDFs(_pathList, fullPath))
+            return string.Empty;
         ClearTempFiles();
 
-        return string.Empty;
+        return fullPath;
     }
 
     // Merge multiple pdfs into one pdf
@@ -229,9 +230,17 @@ public class iTextSharpPdfService: IGameExport, IShotHistoryExport
         byte[] bytes = null;
         // Templates are read through WWW because StreamingAssets may not be readable as a plain
         // file on every platform.
-        string templatePath = "file://" + Application.streamingAssetsPath + "/" + PdfFolder + "/" + name;
+        // A path that is already a URL (inside an archive) takes no file scheme.
+        string templatePath = (Application.streamingAssetsPath.Contains("://") ? "" : "file://") + Application.streamingAssetsPath + "/" + PdfFolder + "/" + name;
         var reader = new WWW(templatePath);
         yield return reader;
+
+        // A failed load caches nothing, so a later call tries the template again.
+        if (!string.IsNullOrEmpty(reader.error))
+        {
+            AppLog.LogError($"Exception during ReadPdfFromResources: {reader.error}", true);
+            yield break;
+        }
 
         bytes = reader.bytes;
 
@@ -345,8 +354,9 @@ public class iTextSharpPdfService: IGameExport, IShotHistoryExport
             File.Copy(destPdfPath, srcPdfPath, true);
             File.Delete(destPdfPath);
         }
-        catch
+        catch (Exception ex)
         {
+            AppLog.LogError($"Exception during DrawRectangles: {ex.Message}", true);
         }
     }
 
@@ -464,6 +474,7 @@ public class iTextSharpPdfService: IGameExport, IShotHistoryExport
         Texture2D headerImage)
     {
         _document = new Document(PageSize.A4.Rotate());
+        _needCreateTableHeader = true;
         PdfWriter writer = PdfWriter.GetInstance(_document, new FileStream(pathToDocument, FileMode.Create));
         writer.PageEvent = new PageTemplate(activityType, activityDate, username, headerImage);
         // The 50pt top margin keeps table content below the header that OnEndPage draws.

@@ -143,6 +143,20 @@ public class SkillsAssessmentTests : TestHost
         Assert.Equal(Targets.Select(t => (t.ToString(), 8.6f)), Xml(folder, "SAAverageDTP.xml").Select(i => (i.Item1, (float)Math.Round(i.Item2, 2))));
         Assert.Equal(5, Xml(folder, "SAOffline150Yards.xml").Count(i => i.Item2 == 0f));
         Assert.Equal(Targets.Select(t => (t.ToString(), 0f)), Xml(folder, "SAAverageOffline.xml"));
+
+        // A page that cannot be read fails the merge, which keeps the pages it had.
+        var service = new iTextSharpPdfService();
+        var page = Path.Combine(DataPath, "Page.pdf");
+        File.Copy(pdf, page);
+        service.AddPdfToList(page);
+        service.AddPdfToList(Path.Combine(DataPath, "Missing.pdf"));
+        Assert.Equal("", service.SaveFinalDocument(Path.Combine(DataPath, "Merged.pdf")));
+        Assert.True(File.Exists(page));
+
+        // In metres the shots pages give the heading, the dispersion and the total in metres too.
+        Run("call GameSettings GameSettings.SetMetricUnits True", "wait 1", "click _exportButton", "wait 10");
+        reader = new PdfReader(Directory.GetFiles(Path.Combine(DataPath, "Export"), "Export_SA_*.pdf").Single(p => p != pdf));
+        Assert.Subset(new HashSet<string>(PageTexts(reader, reader.GetPageN(5))), new HashSet<string> { "TARGET 1: 46 M / CLUB: UNDEFINED", "DISPERSION: 30.2", "38", "43" });
     }
 
     [Fact]

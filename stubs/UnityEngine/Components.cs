@@ -296,10 +296,11 @@ namespace UnityEngine
         {
             var path = url.StartsWith("file://") ? url.Substring(7) : url;
             try { bytes = File.ReadAllBytes(path); }
-            catch (Exception) { bytes = new byte[0]; }
+            catch (Exception ex) { bytes = new byte[0]; error = ex.Message; }
         }
 
         public byte[] bytes { get; }
+        public string error { get; }
         public override bool keepWaiting { get { return false; } }
         public void Dispose() { }
     }
