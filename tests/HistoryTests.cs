@@ -66,8 +66,7 @@ public class HistoryTests : TestHost
         Run("call ShotHistory SlideInAndOutPanel.Show", "call ShotHistory ShotHistoryView.ShowIngameHistory", "wait 0.1", "set _showDispersionToggle true",
             "click Club_7I_Full/_avgRowView/_selectButton", "set _tableTabToggle false");
         var image = Host.Find("_ellipseImage").GetComponent<EllipseImage>();
-        Func<Vector2> center = () => ((System.Collections.Generic.List<EllipseData>)typeof(EllipseImage)
-            .GetField("_ellipses", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(image))[0].Center;
+        Func<Vector2> center = () => Host.GetField<System.Collections.Generic.List<EllipseData>>(image, "_ellipses")[0].Center;
         // From the tee (half the width back), the centre lies a metre figure of the yards away.
         var yards = center() + new Vector2(image.Width / 2f, 0f);
         UnitsConverter.Instance.SetMetricsEnabled(true);
